@@ -22,7 +22,7 @@ namespace Vision.UserControls {
     /// <summary>
     /// ChirpFunctionGenerator
     /// </summary>
-    public class ChirpFunctionGenerator : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class ChirpFunctionGenerator : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         private ChirpFunction Chirp;
 
@@ -32,25 +32,6 @@ namespace Vision.UserControls {
 
         public delegate void PropertyChangedEventHandler(Waveform chirp, FrequencyUnit unit);
 
-
-        internal Vision.UserControls.WaveFormGenerator.NumericUnitTextbox UC_Fin;
-
-        
-        internal Syncfusion.Windows.Shared.DoubleTextBox ntb_phase;
-
-        
-        internal Vision.UserControls.WaveFormGenerator.NumericUnitTextbox UC_Fstart;
-
-        
-        internal Vision.UserControls.WaveFormGenerator.NumericUnitTextbox UC_Fend;
-
-        
-        internal System.Windows.Controls.RadioButton rb_exponential;
-
-        
-        internal System.Windows.Controls.RadioButton rb_linear;
-
-        private bool _contentLoaded;
 
         /// <summary>
         /// ChirpFunctionGenerator
@@ -170,11 +151,11 @@ namespace Vision.UserControls {
 
         [AddToLog()]
         private void UserControl_Initialized(object sender, System.Windows.RoutedEventArgs e) {
-            UC_Fend.Unit = Vision.UserControls.WaveFormGenerator.FrequencyUnit.GHz;
+            UC_Fend.Unit = Vision.FrequencyUnit.GHz;
             UC_Fend.Values = 2.805203d;
-            UC_Fin.Unit = Vision.UserControls.WaveFormGenerator.FrequencyUnit.GHz;
+            UC_Fin.Unit = Vision.FrequencyUnit.GHz;
             UC_Fin.Values = 0.002805203d;
-            UC_Fstart.Unit = Vision.UserControls.WaveFormGenerator.FrequencyUnit.GHz;
+            UC_Fstart.Unit = Vision.FrequencyUnit.GHz;
             UC_Fstart.Values = 0.002805203d;
             ntb_phase_OnValueChanged(null, new System.Windows.DependencyPropertyChangedEventArgs());
             this.Loaded -= UserControl_Initialized;
@@ -186,62 +167,6 @@ namespace Vision.UserControls {
             System.Windows.FrameworkElement el = (System.Windows.FrameworkElement)sender as System.Windows.Controls.StackPanel;
             while (el != null && el != null && !(el as IInputElement).Focusable) el = el.Parent as System.Windows.FrameworkElement;
             FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.UC_Fin), el as IInputElement);
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Vision;component/usercontrols/waveformgenerator/chirpfunct" +
-                    "iongenerator.xaml", System.UriKind.Relative);
-            
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
-        [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            ((ChirpFunctionGenerator)(target)).MouseDown += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseDown);
-            return;
-            case 2:
-            this.UC_Fin = ((Vision.UserControls.WaveFormGenerator.NumericUnitTextbox)(target));
-            return;
-            case 3:
-            this.ntb_phase = ((Syncfusion.Windows.Shared.DoubleTextBox)(target));
-            
-            this.ntb_phase.ValueChanged += new System.Windows.PropertyChangedCallback(this.ntb_phase_OnValueChanged);
-            return;
-            case 4:
-            this.UC_Fstart = ((Vision.UserControls.WaveFormGenerator.NumericUnitTextbox)(target));
-            return;
-            case 5:
-            this.UC_Fend = ((Vision.UserControls.WaveFormGenerator.NumericUnitTextbox)(target));
-            return;
-            case 6:
-            this.rb_exponential = ((System.Windows.Controls.RadioButton)(target));
-            
-            this.rb_exponential.Checked += new System.Windows.RoutedEventHandler(this.rb_linear_Checked);
-            return;
-            case 7:
-            this.rb_linear = ((System.Windows.Controls.RadioButton)(target));
-            
-            this.rb_linear.Checked += new System.Windows.RoutedEventHandler(this.rb_linear_Checked);
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

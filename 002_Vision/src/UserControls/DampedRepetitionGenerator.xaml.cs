@@ -22,7 +22,7 @@ namespace Vision.UserControls {
     /// <summary>
     /// DampedRepetitionGenerator
     /// </summary>
-    public class DampedRepetitionGenerator : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class DampedRepetitionGenerator : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         private DampedRepetition Damped;
 
@@ -32,19 +32,6 @@ namespace Vision.UserControls {
 
         public delegate void PropertyChangedEventHandler(Waveform damped, FrequencyUnit unit);
 
-
-        internal Vision.UserControls.WaveFormGenerator.NumericUnitTextbox UC_Fin;
-
-        
-        internal Syncfusion.Windows.Shared.DoubleTextBox ntb_phase;
-
-        
-        internal Syncfusion.Windows.Shared.DoubleTextBox ntb_zerocrossing;
-
-        
-        internal Syncfusion.Windows.Shared.DoubleTextBox ntb_dampfactor;
-
-        private bool _contentLoaded;
 
         /// <summary>
         /// DampedRepetitionGenerator
@@ -121,56 +108,6 @@ namespace Vision.UserControls {
             System.Windows.FrameworkElement el = (System.Windows.FrameworkElement)sender as System.Windows.Controls.StackPanel;
             while (el != null && el != null && !(el as IInputElement).Focusable) el = el.Parent as System.Windows.FrameworkElement;
             FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.UC_Fin), el as IInputElement);
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Vision;component/usercontrols/waveformgenerator/dampedrepeti" +
-                    "tiongenerator.xaml", System.UriKind.Relative);
-            
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1033:InterfaceMethodsShouldBeCallableByChildTypes")]
-        [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1800:DoNotCastUnnecessarily")]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            ((DampedRepetitionGenerator)(target)).MouseDown += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseDown);
-            return;
-            case 2:
-            this.UC_Fin = ((Vision.UserControls.WaveFormGenerator.NumericUnitTextbox)(target));
-            return;
-            case 3:
-            this.ntb_phase = ((Syncfusion.Windows.Shared.DoubleTextBox)(target));
-            
-            this.ntb_phase.ValueChanged += new System.Windows.PropertyChangedCallback(this.ntb_phase_OnValueChanged);
-            return;
-            case 4:
-            this.ntb_zerocrossing = ((Syncfusion.Windows.Shared.DoubleTextBox)(target));
-            
-            this.ntb_zerocrossing.ValueChanged += new System.Windows.PropertyChangedCallback(this.ntb_phase_OnValueChanged);
-            return;
-            case 5:
-            this.ntb_dampfactor = ((Syncfusion.Windows.Shared.DoubleTextBox)(target));
-            
-            this.ntb_dampfactor.ValueChanged += new System.Windows.PropertyChangedCallback(this.ntb_phase_OnValueChanged);
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }
