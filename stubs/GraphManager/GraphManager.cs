@@ -66,6 +66,8 @@ namespace ML.GraphManager
         public GraphManager()
         {
             Content = grid;
+            // Hit-testable everywhere, so drops on the control reach its parent.
+            Background = Brushes.Transparent;
         }
 
         #region Graphs
