@@ -287,7 +287,7 @@ namespace ML_AWG_Manager
             {
                 levels = Fir(levels, adv.taps);
             }
-            double[] y = Jittered(levels, periods, length, cfg.phase / 360, Jitter(adv, symbols * periods, symbols));
+            double[] y = Jittered(levels, length, cfg.phase / 360, Jitter(adv, symbols * periods, symbols));
             if (adv.filterBandwidth > 0)
             {
                 GaussianFilter(y, adv.filterBandwidth / rate);
@@ -398,10 +398,10 @@ namespace ML_AWG_Manager
         }
 
         /// <summary>
-        /// Samples the symbol levels (periods patterns in length samples), each symbol starting at its
-        /// shifted edge; offset is a part of the pattern.
+        /// Samples the repeating symbol levels (as many symbols as shifts) in length samples, each symbol
+        /// starting at its shifted edge; offset is a part of the pattern.
         /// </summary>
-        private static double[] Jittered(double[] levels, int periods, int length, double offset, double[] shift)
+        private static double[] Jittered(double[] levels, int length, double offset, double[] shift)
         {
             int count = shift.Length;
             var y = new double[length];
