@@ -69,10 +69,12 @@ namespace ML
             get
             {
                 // Empty entries are dropped, so a trailing or doubled ';' adds nothing: "a;b;" and
-                // "a;;b" both give two items.
+                // "a;;b" both give two items. Values already listed are skipped, so repeated reads
+                // add nothing.
                 foreach (var item in ComboBoxValues.Split(new[] { ';', }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    _items.Add(item);
+                    if (!_items.Contains(item))
+                        _items.Add(item);
                 }
                 return _items;
             }
