@@ -6,7 +6,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using IXROREL.MLThemes;
+using ML;
+using ML.MLThemes;
+using MLThemes = ML.MLThemes;
 
 namespace IXROREL
 {
@@ -336,7 +338,7 @@ namespace IXROREL
 
             // Applies the application-wide theme once at construction; later theme switches only
             // reach the control through ChangeVisual.
-            MLThemeManager.SetTheme(comboBox, IXROREL.Common.CurrentTheme);
+            MLThemeManager.SetTheme(comboBox, ML.Common.CurrentTheme);
         }
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using System.Linq;
+using ML;
 
 namespace IXROREL
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace IXROREL
+namespace ML
 {
     /// <summary>
     /// a popup manager
@@ -86,25 +86,29 @@ namespace IXROREL
         /// </summary>
         /// <param name="popup">the popup</param>
         /// <param name="sender">sender of the popup message</param>
-        public void ShowPopup(IMLPopup popup, object sender, bool existsInContainer = false, bool considerBoundings = false)
+        /// <param name="stick">pins the popup, so closing the others leaves it open</param>
+        /// <param name="closeIfAlreadyOpened">a popup already shown is closed instead</param>
+        public void ShowPopup(IMLPopup popup, object sender, bool stick = false, bool closeIfAlreadyOpened = false)
         {
+            bool alreadyOpened = (popup as UIElement).IsVisible;
             // Closes every unpinned popup first, so only pinned popups survive alongside the new
             // one.
             CloseAll();
-            if (!existsInContainer)
+            if (!(closeIfAlreadyOpened && alreadyOpened))
             {
-                // The container is only asked to add the popup when the caller says it is not
-                // already there; the map may still hold an earlier popup under the same name.
+                (popup as MLPopup).IsPinned = stick;
+                // The container takes the popup into its popup layer (a popup already there
+                // stays); the map may still hold an earlier popup under the same name.
                 container.AddPopup(popup);
                 if (!popupMap.ContainsKey(popup.Name))
                 {
                     popupMap.Add(popup.Name, popup);
                 }
-                popup.Show(sender, container, new System.Drawing.Point(), considerBoundings);
+                popup.Show(sender, container, new System.Drawing.Point(), true);
             }
             else
             {
-                popup.Show(sender, container, new System.Drawing.Point(), considerBoundings);
+                ClosePopup(popup, true);
             }
         }
         private void Container_OnDeFocus()

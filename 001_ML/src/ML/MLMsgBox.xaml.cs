@@ -1,4 +1,3 @@
-using MLResources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,6 @@
+namespace ML
+{
+    public interface IMLTabControl
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows;
+
+namespace ML
+{
+    public interface IMLVisual
+    {
+        void ChangeVisual(MLThemes.Themes visualStyle);
+        void ChangeVisual(DependencyObject obj, string resourcePath);
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace ML
+{
+    public class MLLabel : Label
+    {
+    }
+}

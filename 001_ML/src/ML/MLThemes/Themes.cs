@@ -1,0 +1,11 @@
+namespace ML.MLThemes
+{
+    public enum Themes
+    {
+        Expression,
+        ExpressionDark,
+        ExpressionLight,
+        Dark,
+        Light
+    }
+}

@@ -1,0 +1,12 @@
+namespace ML
+{
+    public enum MessageBoxImage
+    {
+        None,
+        Error,
+        Question,
+        Warning,
+        Information,
+        Exclamation
+    }
+}
