@@ -187,18 +187,20 @@ namespace ML
         public void ClearItems()
         {
             Tabs.Clear();
+            tabControl.Items.Clear();
         }
 
         public void RemoveItem(string itemHeader)
         {
-            Tabs.Remove(GetTabItem(itemHeader));
             tabControl.Items.Remove(GetTabItem(itemHeader));
+            Tabs.Remove(GetTabItem(itemHeader));
         }
 
         public void RemoveAt(int index)
         {
             if (index >= 0 && index < Tabs.Count)
             {
+                tabControl.Items.Remove(Tabs[index]);
                 Tabs.RemoveAt(index);
             }
         }

@@ -1001,6 +1001,12 @@ namespace ML
         case MessageBoxType.Warning:
           return Show(caption, msg, MessageBoxButton.OK, MessageBoxImage.Warning);
 
+        case MessageBoxType.YesNo:
+          return Show(caption, msg, MessageBoxButton.YesNo, MessageBoxImage.Question);
+
+        case MessageBoxType.Failed:
+          return Show(caption, msg, MessageBoxButton.OK, MessageBoxImage.Error);
+
         default:
           return MessageBoxResult.No;
       }
