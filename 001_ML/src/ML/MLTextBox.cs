@@ -4,10 +4,14 @@ namespace ML
 {
     public class MLTextBox : TextBox
     {
+        /// <summary>
+        /// The widest the box grows: it stretches over its space up to this (double.MaxValue: all
+        /// of it).
+        /// </summary>
         public double TextBoxWidth
         {
-            get { return Width; }
-            set { Width = value; }
+            get { return MaxWidth; }
+            set { MaxWidth = value; }
         }
     }
 }
