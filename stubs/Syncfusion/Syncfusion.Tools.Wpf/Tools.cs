@@ -157,10 +157,16 @@ namespace Syncfusion.Windows.Tools.Controls
         {
             TabItem tab = tabs[child];
             GroupBox group = groups[child];
-            DocContainer.Items.Remove(tab);
-            panels.Children.Remove(group);
-            tab.Content = null;
-            group.Content = null;
+            if (tab.Content != null)
+            {
+                DocContainer.Items.Remove(tab);
+                tab.Content = null;
+            }
+            if (group.Content != null)
+            {
+                panels.Children.Remove(group);
+                group.Content = null;
+            }
             DockState state = GetState(child);
             if (state == DockState.Document && useDocumentContainer)
             {
