@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
 using MethodDecorator.Fody.Interfaces;
+using ML_AWG_Manager;
 using ML;
 using System.IO;
 using System.Windows;

@@ -72,7 +72,7 @@ namespace Vision
                 var propertiesIn = new DevicePropertieIn()
                 {
                     Linerate = 60,
-                    osr = MainController.DeviceOSR.Low_OSR,
+                    osr = AWGMGR_OSR.LOW,
                     NbSamples = 3000,
                     Patternlength = 127,
                     sigLinerate = 26.5625

@@ -1,7 +1,10 @@
+global using MLMethodTracer;
 using System.Diagnostics;
 using System.Reflection;
 using MethodDecorator.Fody.Interfaces;
 using MLFrameWork;
+
+namespace MLMethodTracer;
 
 [System.AttributeUsage(
     System.AttributeTargets.Constructor |

@@ -220,9 +220,9 @@ namespace Vision
             return devicesin == null ? 1 : devicesin.Linerate;
         }
         [AddToLog]
-        public MainController.DeviceOSR GetOSR()
+        public ML_AWG_Manager.AWGMGR_OSR GetOSR()
         {
-            return devicesin == null ? MainController.DeviceOSR.Low_OSR : devicesin.osr;
+            return devicesin == null ? ML_AWG_Manager.AWGMGR_OSR.LOW : devicesin.osr;
         }
         [AddToLog]
         public Nullable<int> GetNbofSamples()

@@ -1,4 +1,3 @@
-using AddToLogDecorator;
 using ML;
 using ML_AWG_Manager;
 using Syncfusion.UI.Xaml.TreeView;

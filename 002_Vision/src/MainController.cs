@@ -1,5 +1,3 @@
-using ML.Framework;
-using GraphManager;
 using Syncfusion.Windows.Tools.Controls;
 using System;
 using System.Collections.Generic;

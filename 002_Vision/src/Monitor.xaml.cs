@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using ML;
 using System.Threading;
 using ML_AWG_Manager;
-using Srl.Fault;
-using MLData;
 using MLFrameWork;
 using System.Threading.Tasks;
 

@@ -8,7 +8,7 @@ namespace Vision
     /// <summary>
     /// Multi-tone signal built from numberOfTones tones that start at fStart and step by spacing.
     /// </summary>
-    class MultiTone : Waveform
+    public class MultiTone : Waveform
     {
 
         public enum MULTITONEPHASEDIST

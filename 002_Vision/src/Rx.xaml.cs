@@ -554,5 +554,20 @@ namespace Vision
             }
             e.Handled = true;
         }
+
+        [AddToLog]
+        private static T[][] ToJaggedArray<T>(T[,] array)
+        {
+            var jagged = new T[array.GetLength(0)][];
+            for (int i = 0; i < jagged.Length; i++)
+            {
+                jagged[i] = new T[array.GetLength(1)];
+                for (int j = 0; j < jagged[i].Length; j++)
+                {
+                    jagged[i][j] = array[i, j];
+                }
+            }
+            return jagged;
+        }
     }
 }

@@ -95,7 +95,7 @@ namespace Vision
                 xPattern = new double[Samples];
                 sfd.Filter = "ML-DSO Simulation Data (*.dsim,*.dso)|*.dsim;*.dso";
                 sfd.FileName = "ML-DSO-A-Pattern.dsim";
-                DeviceManager.GetManager().GetConfiguration(out setting);
+                DeviceManager.GetManager().GetConfiguration(ref setting);
                 // The folding runs before the save dialog opens, so a folding failure means no
                 // dialog is shown.
                 CalculateXPattern(Samples, linerate, PatternLenbth, xValues, xPattern);

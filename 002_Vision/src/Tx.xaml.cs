@@ -118,7 +118,7 @@ namespace Vision
             bool[] isselected = { true, true, true, true };
 
             ML_AWG_Manager.ConfigurationSettings configurationSettings = new ML_AWG_Manager.ConfigurationSettings();
-            DeviceManager.GetManager().GetConfiguration(out configurationSettings);
+            DeviceManager.GetManager().GetConfiguration(ref configurationSettings);
             // Line rate rounded to 9 decimals before it is used to compute the clock out.
             double linerate = Math.Round(configurationSettings.DAClineRate, 9);
             MainController.DeviceProperies.setClockOut(DeviceManager.GetManager().GetClockout(linerate, MainController.WaveformSettingsViewModel.GetOSR));
@@ -177,7 +177,7 @@ namespace Vision
                     bool[] isselected = { true, true, true, true };
 
                     ML_AWG_Manager.ConfigurationSettings configurationSettings = new ML_AWG_Manager.ConfigurationSettings();
-                        DeviceManager.GetManager().GetConfiguration(out configurationSettings);
+                        DeviceManager.GetManager().GetConfiguration(ref configurationSettings);
                         double linerate = configurationSettings.DAClineRate;
                         AWGMGR_OSR OSR = configurationSettings.oversampling;
                         MainController.DeviceProperies.setClockOut(DeviceManager.GetManager().GetClockout(linerate, MainController.WaveformSettingsViewModel.GetOSR));
@@ -373,7 +373,7 @@ namespace Vision
             try
             {
                 
-                if (GetChannelmode() == DeviceManager.mode.Data)
+                if (GetChannelmode() == DeviceManager.mode.AWG)
                 {
                     
                     this.lbl_type.Foreground = Brushes.White;

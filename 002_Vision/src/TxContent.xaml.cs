@@ -970,7 +970,7 @@ namespace Vision
                                 // A .cwfm file carries raw sample data and is sent to listeners as
                                 // it is. It skips the Generate step that .wfm descriptions go
                                 // through below.
-                                MLFrameWork.Generator.ImportData(dialog.FileName, ref ImportData);
+                                Generator.ImportData(dialog.FileName, ref ImportData);
                                 cwfm_components.dataLength = ImportData.dataLength;
                                 cwfm_components.OSR = ImportData.OSR;
                                 cwfm_components.DAClineRateOut = ImportData.DACLineRateOut;
@@ -1366,7 +1366,7 @@ namespace Vision
                 {
                     // Generate fills in the samples from the parameters read above, in place
                     // through ref. Only then is the waveform sent out.
-                    MLFrameWork.Generator.Generate(ref this.Waveform);
+                    Generator.Generate(ref this.Waveform);
                     this.sendData?.Invoke(this.Waveform, this.ChannelIndex);
                 }
             }

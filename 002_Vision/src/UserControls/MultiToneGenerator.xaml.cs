@@ -7,11 +7,9 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using System.Reflection;
 using ML_AWG_Manager;
-using AWG_Manager;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using static ML_AWG_Manager.Manager;
-using static Vision.UserControls.WaveFormGenerator.MultiTone;
+using static Vision.MultiTone;
 
 namespace Vision.UserControls
 {
