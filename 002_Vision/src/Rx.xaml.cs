@@ -25,6 +25,7 @@ namespace Vision
         MLPopup ch2 = new MLPopup();
         MLPopup ch3 = new MLPopup();
         MLPopup ch4 = new MLPopup();
+        ChannelSettings channel1, channel2, channel3, channel4;
         int? nbSamples;
         double[] xPattern;
         double[][] yValue;
@@ -33,6 +34,11 @@ namespace Vision
         public Rx()
         {
             InitializeComponent();
+            // The ChannelSettings are resources, for which the XAML makes no fields.
+            channel1 = (ChannelSettings)btn_ch1.FindResource("channel1Settings");
+            channel2 = (ChannelSettings)btn_ch2.FindResource("channel2Settings");
+            channel3 = (ChannelSettings)btn_ch3.FindResource("channel3Settings");
+            channel4 = (ChannelSettings)btn_ch4.FindResource("channel4Settings");
             InitializePopup();
             // DC2 is replaced by the docking manager's own container so its Loaded also refreshes
             // the channel buttons; the field initializer instance is discarded.
