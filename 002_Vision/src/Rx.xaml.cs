@@ -25,6 +25,7 @@ namespace Vision
         MLPopup ch2 = new MLPopup();
         MLPopup ch3 = new MLPopup();
         MLPopup ch4 = new MLPopup();
+        ChannelSettings channel1, channel2, channel3, channel4;
         int? nbSamples;
         double[] xPattern;
         double[][] yValue;
@@ -33,6 +34,11 @@ namespace Vision
         public Rx()
         {
             InitializeComponent();
+            // The ChannelSettings are resources, for which the XAML makes no fields.
+            channel1 = (ChannelSettings)btn_ch1.FindResource("channel1Settings");
+            channel2 = (ChannelSettings)btn_ch2.FindResource("channel2Settings");
+            channel3 = (ChannelSettings)btn_ch3.FindResource("channel3Settings");
+            channel4 = (ChannelSettings)btn_ch4.FindResource("channel4Settings");
             InitializePopup();
             // DC2 is replaced by the docking manager's own container so its Loaded also refreshes
             // the channel buttons; the field initializer instance is discarded.
@@ -553,6 +559,21 @@ namespace Vision
                 App.LogError(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, ex);
             }
             e.Handled = true;
+        }
+
+        [AddToLog]
+        private static T[][] ToJaggedArray<T>(T[,] array)
+        {
+            var jagged = new T[array.GetLength(0)][];
+            for (int i = 0; i < jagged.Length; i++)
+            {
+                jagged[i] = new T[array.GetLength(1)];
+                for (int j = 0; j < jagged[i].Length; j++)
+                {
+                    jagged[i][j] = array[i, j];
+                }
+            }
+            return jagged;
         }
     }
 }
