@@ -20,5 +20,14 @@ namespace ML
             get { return Content; }
             set { Content = value; }
         }
+
+        /// <summary>
+        /// Marks the button as selected: its text turns bold.
+        /// </summary>
+        public bool Selected
+        {
+            get { return FontWeight == FontWeights.Bold; }
+            set { FontWeight = value ? FontWeights.Bold : FontWeights.Normal; }
+        }
     }
 }
