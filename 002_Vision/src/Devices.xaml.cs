@@ -333,8 +333,8 @@ namespace Vision
         {
             try
             {
-                MainController.DeviceProperies.ShowPropertyin((sender as SfTreeView).SelectedItem);
-                MainController.DeviceProperies.ShowPropertyout((sender as SfTreeView).SelectedItem);
+                MainController.DeviceProperies.ShowPropertyin(((sender as SfTreeView).SelectedItem as DeviceModel).PropertiesIn);
+                MainController.DeviceProperies.ShowPropertyout(((sender as SfTreeView).SelectedItem as DeviceModel).PropertiesOut);
             }
             catch (Exception ex)
             {

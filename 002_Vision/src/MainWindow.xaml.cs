@@ -1,9 +1,11 @@
 using ML;
+using ML_AWG_Manager;
 
 namespace Vision
 {
     /// <summary>
-    /// The main window: hosts the screens and shows the busy state with its message.
+    /// The main window: hosts the screens, registers them on the MainController and shows the
+    /// busy state with its message.
     /// </summary>
     public partial class MainWindow : MLChromelessWindow
     {
@@ -13,6 +15,20 @@ namespace Vision
         {
             InitializeComponent();
             this.BusyBee.DataContext = bind;
+
+            MainController mainController = MainController.GetManager();
+            mainController.AWG = awg;
+            mainController.Devices = devices;
+            mainController.DeviceProperies = deviceProperies;
+            mainController.MonitorTab = monitor;
+            Tx[] tx = { tx0, tx1, tx2, tx3 };
+            for (int i = 0; i < tx.Length; i++)
+            {
+                mainController.Tx[i] = tx[i];
+                mainController.TxContentModel[i] = new TxContentModel();
+                // Set in code: the CLR setter also registers the tile's TxContent.
+                tx[i].ChannelIndex = i;
+            }
         }
 
         public void ChangeBusyState(bool state)
@@ -27,12 +43,20 @@ namespace Vision
 
         public void ShowRx()
         {
-            this.cc_rx.Visibility = System.Windows.Visibility.Visible;
+            this.ti_rx.Visibility = System.Windows.Visibility.Visible;
         }
 
         public void HideRx()
         {
-            this.cc_rx.Visibility = System.Windows.Visibility.Collapsed;
+            this.ti_rx.Visibility = System.Windows.Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// Sends the line rate and OSR shown in the device properties to the board.
+        /// </summary>
+        private async void deviceProperies_initialize()
+        {
+            await DeviceManager.GetManager().SetLinerate((double)deviceProperies.GetLinerate(), deviceProperies.GetOSR());
         }
     }
 }

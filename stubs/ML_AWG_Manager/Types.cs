@@ -63,12 +63,13 @@ namespace ML_AWG_Manager
         AWGMGR_SIGMODULATION_NRZ = 1
     }
 
+    // Waveform first and regular (PRBS) second: the program casts these to its own mode { AWG, PRBS }.
     public enum AWGMGR_MODE
     {
-        AWGMGR_MODE_NONE,
+        MODE_WAVEFORM,
         AWGMGR_MODE_REGULAR,
         AWGMGR_MODE_EYE,
-        MODE_WAVEFORM
+        AWGMGR_MODE_NONE
     }
 
     public enum AWGMGR_CLOCKSOURCE

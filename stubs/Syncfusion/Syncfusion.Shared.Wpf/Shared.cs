@@ -72,6 +72,8 @@ namespace Syncfusion.Windows.Shared
                 box.Text = Convert.ToString(e.NewValue);
                 box.syncing = false;
             }
+            // A two-way binding gets the new value before ValueChanged handlers run.
+            box.GetBindingExpression(ValueProperty)?.UpdateSource();
             box.ValueChanged?.Invoke(d, e);
         }
 
