@@ -43,5 +43,23 @@ namespace Vision.Tests
             manager.SetConnectionStatus("10.0.0.3", true);
             Assert.False(manager.GetConnectionStatus());
         }
+
+        [Fact]
+        public void ClockOutUsesTheMasterClockModeUntilABoardIsKnown()
+        {
+            var manager = new DeviceManager();
+            double expected = new MLAWG_Manager().GetClockOut(60, AWGMGR_OSR.HIGH, AWGMGR_CLOCKMODE.AWGMGR_CLKMODE_MASTER);
+            Assert.Equal(expected, manager.GetClockout(60, AWGMGR_OSR.HIGH));
+        }
+
+        [Fact]
+        public void BoardInfoIsNotAskedOfADisconnectedDevice()
+        {
+            var manager = new DeviceManager();
+            manager.AddDevice("10.0.0.4");
+            var info = new BoardInfo();
+            Assert.False(manager.GetBoardInfo("10.0.0.4", ref info));
+            Assert.Equal(0, info.boardID);
+        }
     }
 }
