@@ -85,8 +85,8 @@ namespace Vision
                         MLMsgBox.Show("Device settings", msg, MessageBoxButton.OK, ML.MessageBoxImage.Information);
                         // Disconnects because the device stops answering on its old address after
                         // the change.
-                        MainController.GetManager().Devices.Disconnect(device.IP);
                         device.ConnectionStatus = false;
+                        MainController.GetManager().Devices.Disconnect(device.IP);
                     }
                     else
                     {

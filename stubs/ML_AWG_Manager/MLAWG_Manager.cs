@@ -335,7 +335,7 @@ namespace ML_AWG_Manager
             {
                 return AWGMGR_STATUS.AWGMGR_STATUS_INVALID_HANDLE;
             }
-            temperature = powerSaving ? 28 : 30 + 6 * enabled.Count(e => e) + (int)(lineRate * OsrFactor(osr) / 10);
+            temperature = powerSaving ? 28 : 30 + 12 * enabled.Count(e => e) + (int)(lineRate * OsrFactor(osr) / 10);
             return AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS;
         }
 
