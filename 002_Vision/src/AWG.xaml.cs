@@ -47,6 +47,7 @@ namespace Vision
             // Only the first ChannelView slot is filled here; the other channel handlers index
             // this array by channel number minus one.
             MainController.ChannelView[0] = channel_view_1;
+            channel_view_1.ChangeMode(ChannelControlModel.chmode.Gen);
             MainController.waveformSettings = waveformSettings;
             dockingManager.DataContext = viewModel;
         }

@@ -1307,6 +1307,7 @@ namespace Vision
             if (signalTab == null)
                 return;
 
+            UC_lineratein_OnValueChanged(d, (double)ntb_lineratein.Value);
             if (signalTab.SelectedIndex == 0)
                 Waveform_OnWaveformChanged(localWaveform, unit);
 

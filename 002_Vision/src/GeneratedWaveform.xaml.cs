@@ -39,7 +39,7 @@ namespace Vision
             waveForms = new WaveformInfoViewModel();
            
             sfTreeView.SelectionChanged += TreeView_SelectionChanged;
-            // The tree binds Nodes from this view model. The XAML ItemsSource binding resolves
+            // The tree binds TreeViewCollection from this view model. The XAML ItemsSource binding resolves
             // against this DataContext.
             sfTreeView.DataContext = waveForms;
             
@@ -705,6 +705,7 @@ namespace Vision
                     MainController.WaveFormProperties.ClearProperties();
                 }
             }
+            waveForms.TreeViewCollection.Remove(waveform);
             }
             catch (Exception ex)
             {

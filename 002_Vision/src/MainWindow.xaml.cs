@@ -1,5 +1,4 @@
 using ML;
-using ML_AWG_Manager;
 
 namespace Vision
 {
@@ -26,8 +25,10 @@ namespace Vision
             {
                 mainController.Tx[i] = tx[i];
                 mainController.TxContentModel[i] = new TxContentModel();
-                // Set in code: the CLR setter also registers the tile's TxContent.
+                // Set in code: the CLR setters also register the tile's TxContent and show the name.
                 tx[i].ChannelIndex = i;
+                tx[i].ChannelName = "Channel " + (i + 1);
+                tx[i].TxContent0.DataContext = mainController.TxContentModel[i];
             }
         }
 
@@ -43,12 +44,14 @@ namespace Vision
 
         public void ShowRx()
         {
-            this.ti_rx.Visibility = System.Windows.Visibility.Visible;
+            this.rx.Visibility = System.Windows.Visibility.Visible;
+            this.row_rx.Height = new System.Windows.GridLength(1, System.Windows.GridUnitType.Star);
         }
 
         public void HideRx()
         {
-            this.ti_rx.Visibility = System.Windows.Visibility.Collapsed;
+            this.rx.Visibility = System.Windows.Visibility.Collapsed;
+            this.row_rx.Height = System.Windows.GridLength.Auto;
         }
 
         /// <summary>

@@ -374,9 +374,6 @@ namespace Vision
                 width = double.NaN,
                 height = double.NaN
             };
-            // The tap slider panel is used as the popup's content. NaN width and height let it
-            // size to that content until show3 or show7 set fixed sizes.
-            this.filter_settings_pp.PopupContent = this.stk_filters;
         }
 
         /// <summary>
@@ -1475,6 +1472,7 @@ namespace Vision
         {            
             // The pattern is applied to this channel and then copied to its paired channel, so
             // both channels of the pair always run the same pattern.
+            MainController.GetManager().TxContentModel[this.ChannelIndex].PatternType = cb_prbs.SelectedIndex;
             MainController.GetManager().TxContentModel[this.ChannelIndex].SetPattern(ChannelIndex);
             MainController.GetManager().TxContentModel[this.OtherChannel].PatternType = MainController.GetManager().TxContentModel[this.ChannelIndex].PatternType;
             MainController.GetManager().TxContentModel[this.OtherChannel].SetPattern(OtherChannel);

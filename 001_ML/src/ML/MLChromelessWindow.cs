@@ -27,6 +27,9 @@ namespace ML
             CommandBindings.Add(new CommandBinding(SystemCommands.CloseWindowCommand, (s, e) => Close()));
             // A press that nothing inside handled (popups handle their own) closes unpinned popups.
             MouseDown += (s, e) => OnDeFocus?.Invoke();
+            // A closed window lets go of its content, so that the content can be shown again in
+            // another window.
+            Closed += (s, e) => Content = null;
         }
 
         public bool ShowMinimiseButton

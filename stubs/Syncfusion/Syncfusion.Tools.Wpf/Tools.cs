@@ -196,9 +196,10 @@ namespace Syncfusion.Windows.Tools.Controls
 
         private void DocContainer_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Selectors inside the documents raise SelectionChanged through here as well.
+            // Selectors inside the documents raise SelectionChanged through here as well; the first
+            // tab's selection while the container is built activates nothing.
             TabItem tab = DocContainer.SelectedItem as TabItem;
-            if (e.OriginalSource == DocContainer && tab != null && tab.Content != null)
+            if (e.OriginalSource == DocContainer && tab != null && tab.Content != null && DocContainer.IsLoaded)
                 SetValue(ActiveWindowProperty, tab.Content);
         }
     }
