@@ -394,9 +394,9 @@ namespace Vision
         {
             try
             {
-                // e is the drop of a generated waveform's tree node. Anything that is not a Waveform
-                // sets waveform to null and leaves the graph unchanged.
-                waveform = ((e as DragEventArgs)?.Data.GetData("ML-WaveForm") as Syncfusion.UI.Xaml.TreeView.TreeViewNode)?.Content as Waveform;
+                // e is a Waveform, or the drop of a generated waveform's tree node. Anything else sets
+                // waveform to null and leaves the graph unchanged.
+                waveform = e as Waveform ?? ((e as DragEventArgs)?.Data.GetData("ML-WaveForm") as Syncfusion.UI.Xaml.TreeView.TreeViewNode)?.Content as Waveform;
                 if (waveform == null)
                     return;
                 ShowWaveForm();

@@ -63,13 +63,14 @@ namespace ML_AWG_Manager
         AWGMGR_SIGMODULATION_NRZ = 1
     }
 
-    // Waveform first and regular (PRBS) second: the program casts these to its own mode { AWG, PRBS }.
+    // Waveform 0 and regular (PRBS) 1: the program casts these to its own mode { AWG, PRBS }, and its
+    // mode button toggles a channel between REGULAR and EYE, the waveform mode.
     public enum AWGMGR_MODE
     {
         MODE_WAVEFORM,
         AWGMGR_MODE_REGULAR,
-        AWGMGR_MODE_EYE,
-        AWGMGR_MODE_NONE
+        AWGMGR_MODE_EYE = MODE_WAVEFORM,
+        AWGMGR_MODE_NONE = 2
     }
 
     public enum AWGMGR_CLOCKSOURCE
