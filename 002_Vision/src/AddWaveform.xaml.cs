@@ -671,6 +671,7 @@ namespace Vision
                         var se = waveform as SerialData;
                         serialData.UC_Fin.Values = se.FrequencyIn;
                         serialData.ntb_phase.Value = (long)se.Phase;
+                        serialData.tb_binarydata.Text = se.BinaryData;
                         serialData.ntb_size.Value = se.size;
                         SetSettings(se.DAClineRateIn, se.OSR, se.waveformMode);
                         unit = serialData.UC_Fin.Unit;

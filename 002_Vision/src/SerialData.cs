@@ -71,6 +71,7 @@ namespace Vision
                 this.RaisePropertyChanged("BinaryData");
                 this.RaisePropertyChanged("hexData");
                 this.RaisePropertyChanged("binaryData");
+                this.RaisePropertyChanged("size");
             }
         }
 
@@ -131,6 +132,7 @@ namespace Vision
                 this.RaisePropertyChanged("BinaryData");
                 this.RaisePropertyChanged("hexData");
                 this.RaisePropertyChanged("binaryData");
+                this.RaisePropertyChanged("size");
             }
         }
 
