@@ -546,14 +546,17 @@ namespace Vision
                 {
                     signalTab.SelectedIndex = 0;
 
+                    // If this changes the selection, cb_waveform_SelectionChanged runs. It overwrites
+                    // the name and calls ShowWaveform again with isEditing false, so the name and the
+                    // editing flag are set after it.
+                    cb_waveform.SelectedItem = waveform.Type;
+
                     if (waveform.WaveFormName == "" || waveform.WaveFormName == null)
                         tb_waveformname.Text = waveform.Type;
                     else
                         tb_waveformname.Text = waveform.WaveFormName;
 
-                    // If this changes the selection, cb_waveform_SelectionChanged runs. It calls
-                    // ShowWaveform again with the generator's own waveform and isEditing false.
-                    cb_waveform.SelectedItem = waveform.Type;
+                    IsEditing = isEditing;
                 }
 
                 // This runs for every type. PRBS and MultiTone match no case and fall to default.
@@ -879,6 +882,12 @@ namespace Vision
                     triangle.SetOSR(osr);
                     break;
             }
+
+            if (signalTab.SelectedIndex == 1)
+                prbs_OnPatternChanged(localPRBS);
+
+            if (signalTab.SelectedIndex == 2)
+                MTG_OnMTGChanged(localMTG, true, true);
         }
 
         /// <summary>

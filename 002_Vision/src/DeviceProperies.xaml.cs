@@ -113,13 +113,10 @@ namespace Vision
                 propertiesout.SelectedObject = devicesout;
                 propertiesout.EnableGrouping = true;
                 // This needs ShowPropertyin to have run first. Otherwise devicesin is null, the
-                // exception is logged, and the output rates stay unset. Sampling frequency and
-                // baud rate use 2X OSR here, whatever devicesin.osr holds.
-                devicesout.Samplingfreq = (double)devicesin.Linerate * MainController.GetManager().OSRToDoubleObj.Convert(ML_AWG_Manager.AWGMGR_OSR._2X);
+                // exception is logged, and the output rates stay unset.
+                devicesout.Samplingfreq = (double)devicesin.Linerate * MainController.GetManager().OSRToDoubleObj.Convert(devicesin.osr);
                 devicesout.Bauderate = (double)devicesin.Linerate;
-                // Clock out is computed from a fixed line rate of 60 and 2X OSR, not from
-                // devicesin.Linerate.
-                setClockOut(DeviceManager.GetManager().GetClockout(60, ML_AWG_Manager.AWGMGR_OSR._2X));
+                setClockOut(DeviceManager.GetManager().GetClockout((double)devicesin.Linerate, devicesin.osr));
             }
             catch (Exception ex)
             {

@@ -82,7 +82,6 @@ namespace Vision
                 (e.ContextMenu.Items[2] as MenuItem).IsEnabled = true;
                 (e.ContextMenu.Items[2] as MenuItem).Visibility = item.IsActive ? Visibility.Collapsed : Visibility.Visible;
                 (e.ContextMenu.Items[3] as MenuItem).Visibility = item.ConnectionStatus ? Visibility.Visible : Visibility.Collapsed;
-                (e.ContextMenu.Items[4] as MenuItem).Visibility = item.ConnectionStatus ? Visibility.Visible : Visibility.Collapsed;
                 // Selecting the node whose menu opened keeps the tree selection on the device the
                 // menu actions will apply to.
                 sfTreeView.SelectedItem = item;

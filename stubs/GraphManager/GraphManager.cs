@@ -35,7 +35,6 @@ namespace ML.GraphManager
 
         private class Annotation
         {
-            public AnnotationType Type;
             public Color Color;
             public bool Visible;
             public double[] X;
@@ -134,7 +133,7 @@ namespace ML.GraphManager
         {
             if (!graphs.TryGetValue(graphName, out Graph g))
                 return;
-            g.Annotations[name] = new Annotation { Type = type, Color = color, Visible = true, X = x, Y = y };
+            g.Annotations[name] = new Annotation { Color = color, Visible = true, X = x, Y = y };
             Draw(g);
         }
 
@@ -162,8 +161,8 @@ namespace ML.GraphManager
         {
             if (!graphs.TryGetValue(graphName, out Graph g))
                 return;
-            g.Annotations[VerticalMarker] = new Annotation { Type = AnnotationType.MarkerLine, Color = Colors.OrangeRed, X = new[] { x }, Y = new double[0] };
-            g.Annotations[HorizontalMarker] = new Annotation { Type = AnnotationType.MarkerLine, Color = Colors.OrangeRed, X = new double[0], Y = new[] { y } };
+            g.Annotations[VerticalMarker] = new Annotation { Color = Colors.OrangeRed, X = new[] { x }, Y = new double[0] };
+            g.Annotations[HorizontalMarker] = new Annotation { Color = Colors.OrangeRed, X = new double[0], Y = new[] { y } };
             Draw(g);
         }
 
@@ -241,14 +240,13 @@ namespace ML.GraphManager
         {
             g.Frame.Children.Clear();
             double width = g.Host.ActualWidth, height = g.Host.ActualHeight;
-            double overview = g.Overview ? Math.Min(40, height / 4) : 0;
-            Rect plot = new Rect(56, 22, Math.Max(1, width - 66), Math.Max(1, height - 60 - overview));
+            Rect plot = new Rect(56, 22, Math.Max(1, width - 66), Math.Max(1, height - 60));
             g.Shown = g.Range ?? DataRange(g);
 
             g.Area.Margin = new Thickness(plot.Left, plot.Top, 0, 0);
             g.Area.Width = plot.Width;
             g.Area.Height = plot.Height;
-            DrawCurves(g.Area, g, g.Shown, true);
+            DrawCurves(g.Area, g, g.Shown);
 
             g.Frame.Children.Add(Box(plot));
             AddText(g.Frame, g.Title, plot.Left, 2, plot.Width, TextAlignment.Center, FontWeights.Bold);
@@ -259,23 +257,12 @@ namespace ML.GraphManager
             AddText(g.Frame, g.Shown.Top.ToString("G4"), 16, plot.Bottom - 16, 38, TextAlignment.Right, FontWeights.Normal);
             TextBlock yTitle = AddText(g.Frame, g.YTitle, 0, plot.Top, plot.Height, TextAlignment.Center, FontWeights.Normal);
             yTitle.LayoutTransform = new RotateTransform(-90);
-
-            if (g.Overview)
-            {
-                Rect strip = new Rect(plot.Left, plot.Bottom + 38, plot.Width, Math.Max(1, overview - 4));
-                Canvas view = new Canvas { Width = strip.Width, Height = strip.Height, ClipToBounds = true };
-                Canvas.SetLeft(view, strip.Left);
-                Canvas.SetTop(view, strip.Top);
-                DrawCurves(view, g, DataRange(g), false);
-                g.Frame.Children.Add(view);
-                g.Frame.Children.Add(Box(strip));
-            }
         }
 
         /// <summary>
-        /// Draws the shown curves of a graph, and its markers if asked, scaled from range onto the canvas.
+        /// Draws the shown curves and markers of a graph, scaled from range onto the canvas.
         /// </summary>
-        private static void DrawCurves(Canvas canvas, Graph g, Rect range, bool markers)
+        private static void DrawCurves(Canvas canvas, Graph g, Rect range)
         {
             canvas.Children.Clear();
             double width = canvas.Width, height = canvas.Height;
@@ -287,20 +274,14 @@ namespace ML.GraphManager
                 Brush brush = new SolidColorBrush(a.Color);
                 if (pair.Key == VerticalMarker)
                 {
-                    if (markers)
-                    {
-                        double px = (a.X[0] - range.Left) / range.Width * width;
-                        canvas.Children.Add(new Line { X1 = px, X2 = px, Y1 = 0, Y2 = height, Stroke = brush, StrokeThickness = 1.5 });
-                    }
+                    double px = (a.X[0] - range.Left) / range.Width * width;
+                    canvas.Children.Add(new Line { X1 = px, X2 = px, Y1 = 0, Y2 = height, Stroke = brush, StrokeThickness = 1.5 });
                     continue;
                 }
                 if (pair.Key == HorizontalMarker)
                 {
-                    if (markers)
-                    {
-                        double py = height - (a.Y[0] - range.Top) / range.Height * height;
-                        canvas.Children.Add(new Line { X1 = 0, X2 = width, Y1 = py, Y2 = py, Stroke = brush, StrokeThickness = 1.5 });
-                    }
+                    double py = height - (a.Y[0] - range.Top) / range.Height * height;
+                    canvas.Children.Add(new Line { X1 = 0, X2 = width, Y1 = py, Y2 = py, Stroke = brush, StrokeThickness = 1.5 });
                     continue;
                 }
                 PointCollection points = new PointCollection();
@@ -374,7 +355,7 @@ namespace ML.GraphManager
                 g.Annotations[VerticalMarker].X[0] = p.X;
             else
                 g.Annotations[HorizontalMarker].Y[0] = p.Y;
-            DrawCurves(g.Area, g, g.Shown, true);
+            DrawCurves(g.Area, g, g.Shown);
             getMarkerValue?.Invoke(g.Annotations[VerticalMarker].X[0], g.Annotations[HorizontalMarker].Y[0]);
         }
         #endregion

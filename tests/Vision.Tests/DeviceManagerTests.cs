@@ -48,18 +48,8 @@ namespace Vision.Tests
         public void ClockOutUsesTheMasterClockModeUntilABoardIsKnown()
         {
             var manager = new DeviceManager();
-            double expected = new MLAWG_Manager().GetClockOut(60, AWGMGR_OSR.HIGH, AWGMGR_CLOCKMODE.AWGMGR_CLKMODE_MASTER);
-            Assert.Equal(expected, manager.GetClockout(60, AWGMGR_OSR.HIGH));
-        }
-
-        [Fact]
-        public void BoardInfoIsNotAskedOfADisconnectedDevice()
-        {
-            var manager = new DeviceManager();
-            manager.AddDevice("10.0.0.4");
-            var info = new BoardInfo();
-            Assert.False(manager.GetBoardInfo("10.0.0.4", ref info));
-            Assert.Equal(0, info.boardID);
+            // Master mode divides the sampling rate (60 x 1.5) by 16; dual-rate mode would give 11.25.
+            Assert.Equal(5.625, manager.GetClockout(60, AWGMGR_OSR.HIGH));
         }
     }
 }

@@ -242,8 +242,8 @@ namespace Vision.UserControls
 
             ntb_linerate.MaxValue= linerateMaxValue;
             ntb_linerate.MinValue = linerateMinValue;
-            // 25.4 is stored in PRBS.linerate directly, without changing the line-rate box.
-            PRBS.linerate = 25.4;
+            // The box's own handler stores 25.4 in PRBS.linerate.
+            ntb_linerate.Value = 25.4;
             chb_RNenabled.IsChecked = false;
             chb_Tapsenabled.IsChecked = false;
             ntb_tap1.Value = 0;

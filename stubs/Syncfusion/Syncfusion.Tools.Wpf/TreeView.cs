@@ -60,6 +60,7 @@ namespace Syncfusion.UI.Xaml.TreeView
         public SfTreeView()
         {
             FrameworkElementFactory scroll = new FrameworkElementFactory(typeof(ScrollViewer));
+            scroll.SetValue(FocusableProperty, false);
             scroll.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
             Template = new ControlTemplate(typeof(SfTreeView)) { VisualTree = scroll };
         }
