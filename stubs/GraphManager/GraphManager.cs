@@ -109,7 +109,6 @@ namespace ML.GraphManager
             if (!graphs.TryGetValue(graphName, out Graph g))
                 return;
             g.Overview = visible;
-            Draw(g);
         }
 
         public void EnableZoomXY()
