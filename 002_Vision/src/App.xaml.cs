@@ -69,8 +69,9 @@ namespace Vision
                 catch (Exception ex)
                 {
                     // This catch covers only the synchronous part of startup; the task body runs
-                    // later and is outside it.
+                    // later and is outside it. No window is left open, so the application ends.
                     LogError(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, ex);
+                    Shutdown();
                 }
             {
                     // OnExit runs only on normal completion. On failure, OnException runs and

@@ -59,8 +59,8 @@ namespace Vision
                 }
                 else
                 {
-                    // The labels take the new text before the device confirms it, so they show the
-                    // typed values even when the change fails.
+                    // The labels take the new text before the device confirms it; a refused change
+                    // puts the device's values back.
                     lbl_ip.Content = tb_ip.Text;
                     lbl_ip.Visibility = Visibility.Visible;
                     tb_ip.Visibility = Visibility.Hidden;
@@ -92,6 +92,9 @@ namespace Vision
                     {
                         var msg = "Could not change ethernet settings";
                         MLMsgBox.Show("Device settings", msg, MessageBoxButton.OK, ML.MessageBoxImage.Information);
+                        lbl_ip.Content = info.IP;
+                        lbl_gate.Content = info.Gateway;
+                        lbl_subnet.Content = info.SubnetMask;
                     }
 
                     // Going back to view mode happens on both success and failure; an exception

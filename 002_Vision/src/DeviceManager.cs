@@ -118,9 +118,10 @@ namespace Vision
 					Logger.Info("<" + GetType().Name + "::GetBoardInfo> Board info Fetched successfully : " + status);
 				}
 
-				// Only this overload stores the result, and it stores it even when GetInfo fails.
+				// Only this overload stores the result, and only when GetInfo succeeds.
 				// SetLinerate and GetClockout rely on this cached value.
-				boardInfo = info;
+				if (status == 0)
+					boardInfo = info;
 				return status == 0;
 			}
 		}
@@ -232,9 +233,9 @@ namespace Vision
 				}
 			});
 
-			// The four TxContent entries take the new rate and OSR even when the board call
-			// failed. The UI therefore shows the requested values, not what the board confirmed.
-			for (int i = 0; i < 4; i++)
+			// The four TxContent entries take the new rate and OSR only when the board applied
+			// them, so the UI shows what the board confirmed.
+			for (int i = 0; status == AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS && i < 4; i++)
 			{
 				MainController.GetManager().TxContent[i].SetLinerate(rate);
 				MainController.GetManager().TxContent[i].SetOSR(osr);

@@ -62,14 +62,14 @@ namespace Vision
         }
 
         /// <summary>
-        /// Replaces the first device matching by name or by IP. If none matches, IndexOf gets null,
-        /// returns -1, and the indexer throws.
+        /// Replaces the first device matching by name, the name with the active suffix, or the IP.
+        /// If none matches, IndexOf gets null, returns -1, and the indexer throws.
         /// </summary>
         [AddToLog]
         public void ReplaceNode(DeviceModel device)
         {
             var original = device;
-            int oldindex = DeviceCollection.IndexOf(DeviceCollection.Where(d => d.DeviceName == original.DeviceName || d.IP == original.IP).FirstOrDefault());
+            int oldindex = DeviceCollection.IndexOf(DeviceCollection.Where(d => d.DeviceName == original.DeviceName || d.IP == original.IP || d.DeviceName == original.DeviceName + " [ Active ]").FirstOrDefault());
             DeviceCollection[oldindex] = original;
         }
 

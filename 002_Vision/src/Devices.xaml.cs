@@ -158,7 +158,7 @@ namespace Vision
             ((DeviceModel)device).ConnectionStatus = false;
 
             // After disconnecting, all four channel panels are reset to fixed defaults: disabled,
-            // scale and amplitude 80, no mode, NRZ, zero taps.
+            // scale and amplitude 80, no mode, NRZ, zero taps, zero skew.
             for (int channel = 0; channel < 4; channel++)
             {
                 MainController.GetManager().Tx[channel].SetChannelStatus(false, false);
@@ -168,7 +168,7 @@ namespace Vision
                 MainController.GetManager().Tx[channel].SetLoadBtnStat(false);
                 MainController.GetManager().Tx[channel].SetChannelTaps(new int[7]);
                 MainController.GetManager().Tx[channel].SetNormalizedAmp(80);
-                MainController.GetManager().Tx[channel].SetSkew(80);
+                MainController.GetManager().Tx[channel].SetSkew(0);
             }
         }
         [AddToLog]

@@ -18,6 +18,7 @@ namespace Vision
         #region Members
 
         private int temperature;
+        private int monitorRuns;
 
         #endregion
 
@@ -25,7 +26,7 @@ namespace Vision
 
         /// <summary>
         /// Registered as "MonitorStatus". Both properties share one change callback, so every
-        /// change of either starts a new TemperatureMonitor call.
+        /// change of either starts a new TemperatureMonitor call, which ends the one before.
         /// </summary>
         public static readonly DependencyProperty TemperatureMonitorProperty = DependencyProperty.Register
             ("MonitorStatus", typeof(bool), typeof(Monitor), new PropertyMetadata(false, OnDependencyChangeWrapper));
@@ -94,6 +95,7 @@ namespace Vision
             int firstRun = 1;
             int j = 0;
             bool connectionLost = false;
+            int run = ++monitorRuns;
             while (this.MonitorStatus && this.Flag)
             {
                 bool status = false;
@@ -124,6 +126,9 @@ namespace Vision
                     }
                     firstRun = 0;
                 });
+                // A newer call polls from here on.
+                if (run != monitorRuns)
+                    return;
 
                 // Below 70 shows green, 70 to 79 orange, and 80 to 99 orange-red with a warning.
                 if (temperature < 70)

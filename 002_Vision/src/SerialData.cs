@@ -44,11 +44,10 @@ namespace Vision
             set
             {
                
-                // The array is rebuilt before the empty check, so an empty string leaves a
-                // zero-length array while size and hex keep their old values.
+                // An empty string gives a zero-length array, size 0 and empty hex.
                 _binarydata = convtoarray(value);
                 string hex = value;
-                if (string.IsNullOrEmpty(hex))
+                if (hex == null)
                 {
                     return;
                 }
@@ -166,8 +165,7 @@ namespace Vision
         public override Waveform Clone()
         {
 
-            // binaryData is assigned through the plain setter, so the clone's hex text stays null
-            // and its array is shared with the source.
+            // The clone gets its own copy of the bits and the source's hex text.
             var ret = new SerialData()
             {
                 WaveFormName = this.WaveFormName,
@@ -179,7 +177,8 @@ namespace Vision
                 DAClineRateOut = this.DAClineRateOut,
                 frequencyOut = this.frequencyOut,
                 Type = this.Type,
-                binaryData = this.binaryData,
+                binaryData = (int[])this.binaryData?.Clone(),
+                _hexdata = this._hexdata,
                 size = this.size,
                 DAClineRateIn = this.DAClineRateIn,
                 samplingfreqin = this.samplingfreqin,

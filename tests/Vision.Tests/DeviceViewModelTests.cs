@@ -31,6 +31,17 @@ namespace Vision.Tests
         }
 
         [Fact]
+        public void ReplaceFindsTheActiveDeviceByItsPlainName()
+        {
+            var list = new DeviceViewModel();
+            list.AddNode(Device("Board [ Active ]", "10.0.0.1"));
+            var replacement = Device("Board", "10.0.0.2");
+            list.ReplaceNode(replacement);
+            Assert.Same(replacement, list.GetFirstNode());
+            Assert.Equal(1, list.CountNode());
+        }
+
+        [Fact]
         public void DeactivateAllClearsFlagAndSuffix()
         {
             var list = new DeviceViewModel();

@@ -161,10 +161,8 @@ namespace Vision.UserControls
                 tb_freq1.Text = Math.Round(linerate * additionalInputs.SJ1FreqMult * 1000 / patternlength, 6).ToString();
                 tb_freq2.Text = Math.Round(linerate * additionalInputs.SJ2FreqMult * 1000 / patternlength, 6).ToString();
                 // The minimum line rate scales with DAC rate × OSR × pattern length, so a longer
-                // pattern raises the floor. This divisor, 3.36e+13, differs from the 33600 used in
-                // updateMax and UserControl_Initialized, so the floor set here is replaced the
-                // next time updateMax runs.
-                ntb_linerate.MinValue = PRBS.DAClineRateIn * OSRToDouble.Convert(PRBS.OSR) * patternlength / 3.36e+13;
+                // pattern raises the floor, as in updateMax and UserControl_Initialized.
+                ntb_linerate.MinValue = PRBS.DAClineRateIn * OSRToDouble.Convert(PRBS.OSR) * patternlength / (33600);
                 OnPatternChanged?.Invoke(PRBS);
             }
             catch (Exception exception)
@@ -237,8 +235,8 @@ namespace Vision.UserControls
             ntb_filtreBw.Unit = FrequencyUnit.GHz;
             ntb_filtreBw.UpdateMinMax();
             ntb_filtreBw.Setmin(0);
-            // The initial bandwidth cap is DAC rate × OSR / 1.5, while updateMax later uses / 2.
-            ntb_filtreBw.Setmax(PRBS.DAClineRateIn * OSRToDouble.Convert(PRBS.OSR)/1.5);
+            // The initial bandwidth cap is half of DAC rate × OSR, as in updateMax.
+            ntb_filtreBw.Setmax(PRBS.DAClineRateIn * OSRToDouble.Convert(PRBS.OSR)/2);
 
             ntb_linerate.MaxValue= linerateMaxValue;
             ntb_linerate.MinValue = linerateMinValue;
