@@ -68,7 +68,11 @@ namespace ML
 			// Each instance starts with its own empty collection. Drop calls Contains on it, so
 			// the source must not be null.
 			this.ListBoxSource = new ObservableCollection<object>();
+			// Drags are measured from the press point, in the window coordinates MouseMove reads.
+			listBox.PreviewMouseLeftButtonDown += (s, e) => dragStartPoint = e.GetPosition(null);
 		}
+
+		private Point dragStartPoint;
 
 		public delegate void DragCompletedEventHandler(ObservableCollection<object> destinationCollection, object selectedItem);
 		public event DragCompletedEventHandler OnDragCompleted;
@@ -96,15 +100,16 @@ namespace ML
 			//element_u_odnosu_na_koji_se_orijentišemo
 			Point pos = e.GetPosition(null);
 
-			// These coordinates come from the window origin, not from where the press began. The
-			// drag therefore starts on any move with the left button held once both offsets exceed
-			// the system minimums.
+			// The offsets are taken from where the press began. The drag starts on a move with the
+			// left button held once either offset exceeds its system minimum.
 			if (e.LeftButton == MouseButtonState.Pressed
-				&& Math.Abs(pos.X) > SystemParameters.MinimumHorizontalDragDistance
-				&& Math.Abs(pos.Y) > SystemParameters.MinimumVerticalDragDistance)
+				&& (Math.Abs(pos.X - dragStartPoint.X) > SystemParameters.MinimumHorizontalDragDistance
+				|| Math.Abs(pos.Y - dragStartPoint.Y) > SystemParameters.MinimumVerticalDragDistance))
 			{
 				try
 				{
+					// Raised on the list dragged from, with its collection and selection.
+					OnDragStarted?.Invoke(ListBoxSource, ListBoxSelectedItem);
 					// This blocks until the drop completes or is cancelled. The payload is
 					// whatever is selected, which may be null.
 					DragDrop.DoDragDrop(listBox, ListBoxSelectedItem, DragDropEffects.Copy | DragDropEffects.Move);
@@ -125,11 +130,8 @@ namespace ML
 
 		private void listBox_DragEnter(object sender, DragEventArgs e)
 		{
-			// This fires on the list being entered, so the collection and item passed belong to
-			// this list, not the list being dragged from. Drop later overrides the effect with
-			// Copy.
+			// This fires on the list being entered. Drop later overrides the effect with Copy.
 			e.Effects = DragDropEffects.Move;
-			OnDragStarted?.Invoke(ListBoxSource, ListBoxSelectedItem);
 		}
 
 		public event SelectionChangedEventHandler OnSelectionChange;

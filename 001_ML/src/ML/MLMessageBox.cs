@@ -243,13 +243,25 @@ namespace ML
                             msg.DialogButton2 = btnMessage[1];
                         }
                         break;
+                    case MESSAGEBUTTONS.YesNo:
+                        if (btnMessage == null || btnMessage.Length < 2)
+                        {
+                            msg.DialogButton1 = "Yes";
+                            msg.DialogButton2 = "No";
+                        }
+                        else
+                        {
+                            msg.DialogButton1 = btnMessage[0];
+                            msg.DialogButton2 = btnMessage[1];
+                        }
+                        break;
                     default:
                         break;
                 }
                 // Carries a customised close image over to the displayed copy.
                 msg.CloseImage = this.closeImage_;
                 msg.Visibility = Visibility.Visible;
-                IconVisible = false;
+                msg.IconVisible = false;
                 // WPF rejects AllowsTransparency unless WindowStyle is None. Width and Height are
                 // clamped to the min/max range, so a Width of 500 opens at 400. The defaults of
                 // 250 x 150 are within range.
@@ -331,7 +343,7 @@ namespace ML
                 msg.Icon = this.DisplayImage(messageBoxImage);
                 msg.CloseImage = this.closeImage_;
                 msg.Visibility = Visibility.Visible;
-                IconVisible = true;
+                msg.IconVisible = true;
                 window = new Window
                 {
                     WindowStyle = WindowStyle.None,
@@ -366,15 +378,15 @@ namespace ML
         }
 
         /// <summary>
-        /// Maps a MessageBoxImage to a System.Drawing system icon. Warning and Stop share values
-        /// with Exclamation and Error, so they take those cases. None and anything unlisted fall
-        /// back to Information.
+        /// Maps a MessageBoxImage to a System.Drawing system icon. Warning shares the Exclamation
+        /// case. None and anything unlisted fall back to Information.
         /// </summary>
         private ImageSource DisplayImage(MessageBoxImage image)
         {
             System.Drawing.Icon myicon;
             switch (image)
             {
+                case MessageBoxImage.Warning:
                 case MessageBoxImage.Exclamation:
                     myicon = System.Drawing.SystemIcons.Exclamation;
                     break;

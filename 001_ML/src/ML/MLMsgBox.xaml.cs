@@ -96,10 +96,11 @@ namespace ML
     }
     /// <summary>
     /// When the box closes, popups go back to the main window as their container. A main window of
-    /// another type is passed as null.
+    /// another type is passed as null. The display-settings handler from the constructor is removed.
     /// </summary>
     private void MLMsgBox_Closed(object sender, EventArgs e)
     {
+      Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
       if (Application.Current.MainWindow != null)
       {
         MLPopupManager.getManager().SetContainer(Application.Current.MainWindow as MLChromelessWindow);

@@ -35,7 +35,7 @@ namespace ML
         /// </summary>
         private void btnOpenDialog_OnClick(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog dlg = new OpenFileDialog();
+            using OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = "Bin files (*.bin)|*.bin|All files (*.*)|*.*";
             if (dlg.ShowDialog() == DialogResult.OK)
             {
