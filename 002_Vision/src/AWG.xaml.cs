@@ -698,9 +698,8 @@ namespace Vision
                 var dataStr = new List<short>();
                 var line = "";
                 // Each line must parse as a 16-bit integer, e.g. "-32768" to "32767". A blank,
-                // decimal or out-of-range line throws; the catch below only logs it, so
-                // waveform.data and dataLength keep their previous values and the naming dialog
-                // still opens.
+                // decimal or out-of-range line throws; the catch below logs it and passes it on,
+                // so the import shows the error and the naming dialog does not open.
                 for (int i = index; i < data.Length; i++)
                 {
                     line = data[i];
@@ -715,6 +714,7 @@ namespace Vision
             catch (Exception exception)
             {
                 App.LogError(GetType().Name, MethodBase.GetCurrentMethod().Name, exception);
+                throw;
             }
         }
         [AddToLog]
@@ -792,9 +792,9 @@ namespace Vision
         [AddToLog]
         private void dockingManager_ActiveWindowChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            // NewValue is cast without a null check, so a change to no active window reaches Name
-            // on null and throws, with no catch here to log it.
-            string name = (e.NewValue as ContentControl).Name;
+            // A change to no active window, or to an element that is not a ContentControl, gives
+            // an empty name and falls through without action.
+            string name = (e.NewValue as ContentControl)?.Name ?? "";
             // Only the four channel documents carry a ChannelView; property panels and the
             // waveform list also raise this event and fall through without action.
             if (name.Equals("channel1") || name.Equals("channel2") || name.Equals("channel3") || name.Equals("channel4"))

@@ -91,14 +91,16 @@ namespace Vision
                     PropertiesOut = propertiesOut,
                 };
 
-                MainController.Devices.AddDevice(model);
-                // The device is registered with the controller list first and then with
-                // DeviceManager by IP; Close runs only if both calls succeed.
+                // The device is registered with DeviceManager by IP first and then with the
+                // controller list, so a failed registration lists nothing; Close runs only if both
+                // calls succeed.
                 DeviceManager.GetManager().AddDevice(model.IP);
+                MainController.Devices.AddDevice(model);
                 Close();
             }
             catch (Exception exception)
             {
+                MLMsgBox.Show("Add Device", "Device could not be added! " + exception.Message, MessageBoxType.Error);
                 App.LogError(GetType().Name, MethodBase.GetCurrentMethod().Name, exception);
             }
             // The Enter-key path calls this handler with null args, so e must be checked before

@@ -763,10 +763,9 @@ namespace Vision
                 // The configuration is read fresh on every send, so the comparison uses the
                 // device's current settings.
                 DeviceManager.GetManager().GetConfiguration(ref deviceConfiguration);
-                // The device rate is rounded to 9 decimals and the waveform rate (759) to a whole
-                // number, then compared with exact equality. For example, 2499999999.6 on the
-                // waveform becomes 2500000000 and matches a device value of 2500000000, but any
-                // fractional device rate never matches.
+                // The device rate and the waveform rate are both rounded to 9 decimals, then
+                // compared with exact equality, so small floating-point noise does not count as a
+                // difference.
                 double deviceLineRate = System.Math.Round(deviceConfiguration.DAClineRate,9);
                 AWGMGR_OSR deviceOversampling = deviceConfiguration.oversampling;
 
@@ -787,7 +786,7 @@ namespace Vision
                         waveform.data.CopyTo(waveformdata[0].data, 0);
                         waveformdata[0].dataLength = waveform.dataLength;
                         waveformdata[0].frequencyOut = waveform.frequencyOut;
-                        waveformdata[0].DACLineRateOut = System.Math.Round(waveform.DAClineRateOut);
+                        waveformdata[0].DACLineRateOut = System.Math.Round(waveform.DAClineRateOut, 9);
                         waveformdata[0].OSR = waveform.OSR;
                         enabledtxboolarr[i] = true;
                     }
@@ -803,26 +802,28 @@ namespace Vision
                         bianryresult = false;
                 }
 
-                // These messages are informational only. Their result is not read, and the send
-                // below runs whichever branch is taken.
+                // Any answer but Yes to these questions stops the send below.
+                MessageBoxResult answer = MessageBoxResult.Yes;
                 if (dataratematch == false && bianryresult == false)
                 {
                     string content = "Generated waveform Linerate and oversamling differs from device. Do you want to proceed? ";
-                    MLMsgBox.Show("Data error", content, MessageBoxType.Warning);
+                    answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                     Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
                 }
                 else if (dataratematch == false)
                 {
                     string content = "Generated waveform Linerate differs from device. Do you want to proceed? ";
-                    MLMsgBox.Show("Data error", content, MessageBoxType.Warning);
+                    answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                     Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
                 }
                 else if (bianryresult == false)
                 {
                     string content = "Generated waveform oversampling differs from device. Do you want to proceed?";
-                    MLMsgBox.Show("Data error", content, MessageBoxType.Warning);
+                    answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                     Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
                 }
+                if (answer != MessageBoxResult.Yes)
+                    return;
                 // The same waveform object is set on all four Tx views and sent with the loop
                 // index as the channel number.
                 for (int i = 0; i < 4; i++)
@@ -894,8 +895,8 @@ namespace Vision
                 Waveform waveformInfo = ((sender as MenuItem).DataContext as TreeViewItemContextMenuInfo).Node.Content as Waveform;
 
 
-                // The checks here mirror Send_Click for the one chosen channel. The warnings below
-                // do not stop the send.
+                // The checks here mirror Send_Click for the one chosen channel. Any answer but Yes
+                // to the questions below stops the send.
                 Waveform waveform = waveformInfo;
                 var waveformdata = new ML_AWG_Manager.WaveformData[1];
                 waveformdata[0].data = new short[33600];
@@ -904,7 +905,7 @@ namespace Vision
                     waveform.data.CopyTo(waveformdata[0].data, 0);
                     waveformdata[0].dataLength = waveform.dataLength;
                     waveformdata[0].frequencyOut = waveform.frequencyOut;
-                    waveformdata[0].DACLineRateOut = System.Math.Round(waveform.DAClineRateOut);
+                    waveformdata[0].DACLineRateOut = System.Math.Round(waveform.DAClineRateOut, 9);
                     waveformdata[0].OSR = waveform.OSR;
                     enabledtxboolarr[channel] = true;
                 }
@@ -917,24 +918,27 @@ namespace Vision
                     bianryresult = false;
 
 
+            MessageBoxResult answer = MessageBoxResult.Yes;
             if (dataratematch == false && bianryresult == false)
             {
                 string content = "Generated waveform Linerate and oversamling differs from device. Do you want to proceed? ";
-                MLMsgBox.Show("Data error", content, MessageBoxType.Warning);
+                answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                 Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
             }
             else if (dataratematch == false)
             {
                 string content = "Generated waveform Linerate differs from device. Do you want to proceed? ";
-                MLMsgBox.Show("Data error", content, MessageBoxType.Warning);
+                answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                 Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
             }
             else if (bianryresult == false)
             {
                 string content = "Generated waveform oversampling differs from device. Do you want to proceed?";
-                MLMsgBox.Show("Data error", content, MessageBoxType.Warning);
+                answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                 Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
             }
+            if (answer != MessageBoxResult.Yes)
+                return;
             
                 // Sending targets only the chosen channel's Tx view, with the zero-based channel
                 // index.

@@ -550,12 +550,13 @@ namespace Vision
                     }
                 }
 
-                // If the read or SetData throws, this line is skipped and the busy state is not
-                // cleared by this method; the catch only logs.
+                // If the read or SetData throws, this line is skipped and the catch clears the
+                // busy state.
                 MainController.GetManager().EnterBusyState(false, "");
             }
             catch (Exception ex)
             {
+                MainController.GetManager().EnterBusyState(false, "");
                 App.LogError(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, ex);
             }
             e.Handled = true;

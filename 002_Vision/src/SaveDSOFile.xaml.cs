@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.IO;
@@ -131,21 +132,21 @@ namespace Vision
                         sw.WriteLine("0");
 
                         sw.WriteLine("[LINERATE]");
-                        // The numeric headers are written with the current culture's number
-                        // format, as are the sample values below.
-                        sw.WriteLine(linerate);
+                        // The numeric headers are written in the invariant number format, with a
+                        // dot as decimal separator, as are the sample values below.
+                        sw.WriteLine(linerate.ToString(CultureInfo.InvariantCulture));
                         sw.WriteLine("[MODE]");
                         sw.WriteLine("NRZ");
                         sw.WriteLine("[INPUTFREQUENCY]");
                         sw.WriteLine("156.25");
                         sw.WriteLine("[SAMPLINGFREQUENCY]");
-                        sw.WriteLine(setting.DACSamplingFrequency);
+                        sw.WriteLine(setting.DACSamplingFrequency.ToString(CultureInfo.InvariantCulture));
                         sw.WriteLine("[REFERENCECLOCK]");
                         sw.WriteLine("0");
                         sw.WriteLine("[NUMBEROFPACKET]");
                         // This writes a double, so a sample count that is not a multiple of 512
                         // gives a fractional packet count, e.g. 1000 samples write 1.953125.
-                        sw.WriteLine((double)Samples / 512);
+                        sw.WriteLine(((double)Samples / 512).ToString(CultureInfo.InvariantCulture));
 
                         sw.WriteLine("[PATTERNLENGTH]");
                         sw.WriteLine(PatternLenbth);
@@ -176,7 +177,7 @@ namespace Vision
                                 {                                   
                                 // Each line is the folded time fraction followed by the captured
                                 // value for that sample.
-                                sw.WriteLine(xPattern[i].ToString()+","+yValue[i].ToString());
+                                sw.WriteLine(xPattern[i].ToString(CultureInfo.InvariantCulture)+","+yValue[i].ToString(CultureInfo.InvariantCulture));
                                 
                                 }
 

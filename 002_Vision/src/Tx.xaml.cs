@@ -114,51 +114,58 @@ namespace Vision
         [AddToLog]
         public async void awg_sendData(Waveform waveform, int index)
         {
-            // All four entries start true, so index must be within 0..3 or the lookup throws.
-            bool[] isselected = { true, true, true, true };
-
-            ML_AWG_Manager.ConfigurationSettings configurationSettings = new ML_AWG_Manager.ConfigurationSettings();
-            DeviceManager.GetManager().GetConfiguration(ref configurationSettings);
-            // Line rate rounded to 9 decimals before it is used to compute the clock out.
-            double linerate = Math.Round(configurationSettings.DAClineRate, 9);
-            MainController.DeviceProperies.setClockOut(DeviceManager.GetManager().GetClockout(linerate, MainController.WaveformSettingsViewModel.GetOSR));
-
-            Waveform selectedWaveform = waveform;
-            ML_AWG_Manager.WaveformData awgWaveform = new ML_AWG_Manager.WaveformData();
-            awgWaveform.data = new short[33600];
-
-            if (selectedWaveform != null)
+            try
             {
-                selectedWaveform.data.CopyTo(awgWaveform.data, 0);
-                awgWaveform.dataLength = selectedWaveform.dataLength;
-                awgWaveform.frequencyOut = selectedWaveform.frequencyOut;
-                // Unlike Tx_sendData, the line rate is rounded to a whole number here before
-                // upload.
-                awgWaveform.DACLineRateOut = Math.Round(selectedWaveform.DAClineRateOut);
-                awgWaveform.OSR = selectedWaveform.OSR;
-                isselected[index] = true;
-            }
+                // All four entries start true, so index must be within 0..3 or the lookup throws.
+                bool[] isselected = { true, true, true, true };
+
+                ML_AWG_Manager.ConfigurationSettings configurationSettings = new ML_AWG_Manager.ConfigurationSettings();
+                DeviceManager.GetManager().GetConfiguration(ref configurationSettings);
+                // Line rate rounded to 9 decimals before it is used to compute the clock out.
+                double linerate = Math.Round(configurationSettings.DAClineRate, 9);
+                MainController.DeviceProperies.setClockOut(DeviceManager.GetManager().GetClockout(linerate, MainController.WaveformSettingsViewModel.GetOSR));
+
+                Waveform selectedWaveform = waveform;
+                ML_AWG_Manager.WaveformData awgWaveform = new ML_AWG_Manager.WaveformData();
+                awgWaveform.data = new short[33600];
+
+                if (selectedWaveform != null)
+                {
+                    selectedWaveform.data.CopyTo(awgWaveform.data, 0);
+                    awgWaveform.dataLength = selectedWaveform.dataLength;
+                    awgWaveform.frequencyOut = selectedWaveform.frequencyOut;
+                    // As in Tx_sendData, the line rate is uploaded as it is, fractions included.
+                    awgWaveform.DACLineRateOut = selectedWaveform.DAClineRateOut;
+                    awgWaveform.OSR = selectedWaveform.OSR;
+                    isselected[index] = true;
+                }
 
 
-            if (isselected[index])
-            {
-                // The busy state is entered before the await and left after it; if SetWaveform
-                // throws, nothing here leaves it, because this method has no catch.
-                Vision.MainController.GetManager().EnterBusyState(true, "Sending data...");
+                if (isselected[index])
+                {
+                    // The busy state is entered before the await and left after it; if SetWaveform
+                    // throws, the catch below leaves it.
+                    Vision.MainController.GetManager().EnterBusyState(true, "Sending data...");
 
-                // The device numbers channels from 1 while index counts from 0, so index 0 goes to
-                // device channel 1.
-                bool send = await DeviceManager.GetManager().SetWaveform(index + 1, awgWaveform);
+                    // The device numbers channels from 1 while index counts from 0, so index 0 goes to
+                    // device channel 1.
+                    bool send = await DeviceManager.GetManager().SetWaveform(index + 1, awgWaveform);
 
-                Vision.MainController.GetManager().EnterBusyState(false, "");
+                    Vision.MainController.GetManager().EnterBusyState(false, "");
 
-                MainController.Tx[index].TxContent0.SetLoadBtnStat(true);
+                    MainController.Tx[index].TxContent0.SetLoadBtnStat(true);
                 
-                // Waits for the device to report its configuration after the upload; the result is
-                // not used.
-                bool setcreate = await DeviceManager.GetManager().WaitForConfiguration();
+                    // Waits for the device to report its configuration after the upload; the result is
+                    // not used.
+                    bool setcreate = await DeviceManager.GetManager().WaitForConfiguration();
 
 
+                }
+            }
+            catch (Exception ex)
+            {
+                Vision.MainController.GetManager().EnterBusyState(false, "");
+                App.LogError(GetType().Name, MethodBase.GetCurrentMethod().Name, ex);
             }
         }
 
@@ -262,6 +269,7 @@ namespace Vision
                     }
                     catch (Exception ex1)
                     {
+                        MainController.EnterBusyState(false, "");
                         App.LogError(GetType().Name, MethodBase.GetCurrentMethod().Name, ex1);
                     }
                

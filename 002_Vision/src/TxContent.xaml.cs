@@ -972,6 +972,7 @@ namespace Vision
                                 cwfm_components.OSR = ImportData.OSR;
                                 cwfm_components.DAClineRateOut = ImportData.DACLineRateOut;
                                 cwfm_components.frequencyOut = ImportData.frequencyOut;
+                                cwfm_components.data = new short[ImportData.data.Length];
                                 System.Array.Copy(ImportData.data, cwfm_components.data, ImportData.data.Length);
                                 // The input sampling frequency is derived as the input DAC line
                                 // rate times the oversampling ratio converted to a number.
@@ -987,8 +988,11 @@ namespace Vision
                                     return;
                                 }
                             }
-                            catch
+                            catch (Exception exception)
                             {
+                                ML.MLMsgBox.Show("Error", "It wasn't possible to import the file. " + exception.Message, ML.MessageBoxType.Error);
+                                App.LogError(GetType().Name, MethodBase.GetCurrentMethod().Name, exception);
+                                return;
                             }
                         }
                         if (dialog.FileName == null)
@@ -1457,7 +1461,7 @@ namespace Vision
         [AddToLog]
         private async void tb_skew_OnTextChange(object sender, TextChangedEventArgs e)
         {
-            await DeviceManager.GetManager().SetFilterAmplitude(this.ChannelIndex + 1, Convert.ToInt32(this.tb_skew.Value));
+            await DeviceManager.GetManager().SetLaneSkew(this.ChannelIndex + 1, Convert.ToInt32(this.tb_skew.Value));
             this.valuechanged?.Invoke(this.GetAllValues(), ChannelIndex);
             e.Handled = true;
         }
@@ -1560,11 +1564,9 @@ namespace Vision
                         ML.MLMsgBox.Show("This file is corrupted and may contain less than 60 FFE tap value", ML.MessageBoxType.Error);
                         return;
                     }
-                    // Hightap is replaced before the values are range-checked. If a later line is
-                    // out of range, the method returns with Hightap partly filled and nothing sent
-                    // to the device, but SetOSR will still send that array later because it is no
-                    // longer null.
-                    this.Hightap = new int[60];
+                    // The taps are read into a new array, and Hightap is replaced only after all 60
+                    // have passed the range check, so a bad line leaves the loaded taps in force.
+                    int[] taps = new int[60];
                     for (int i = 0; i < mline.Length; i++)
                     {
                         // Each tap must fit in -127..127. Convert.ToInt32 throws FormatException
@@ -1574,8 +1576,9 @@ namespace Vision
                             ML.MLMsgBox.Show("File contains values out of range, range is -127 to 127", ML.MessageBoxType.Error);
                             return;
                         }
-                        this.Hightap[i] = System.Convert.ToInt32(mline[i]);
+                        taps[i] = System.Convert.ToInt32(mline[i]);
                     }
+                    this.Hightap = taps;
 
                     // The device receives the taps only after all 60 have passed the range check.
                     // Its channel numbers are 1-based, hence ChannelIndex + 1.

@@ -86,6 +86,8 @@ namespace Vision
         [AddToLog()]
         public async void Changemode(AWGMGR_MODE hwMode,Waveform waveform,int ChannelIndex)
         {
+            try
+            {
                 // The mode is stored before branching so the visibility, foreground and icon below
                 // always follow the mode just passed in. Any value other than MODE_WAVEFORM takes
                 // the PRBS branch.
@@ -119,7 +121,7 @@ namespace Vision
                         wavedata.DACLineRateOut = waveform.DAClineRateIn;
                         wavedata.OSR = waveform.OSR;
                     }
-                    // The busy overlay is cleared only after SetWaveform completes normally.
+                    // The busy overlay is cleared after SetWaveform, or by the catch below if it throws.
                     MainController.GetManager().EnterBusyState(true, "Sending data...");
                     // ChannelIndex is zero-based here and the device call takes channel numbers
                     // starting at 1, so index 0 is sent as channel 1.
@@ -141,6 +143,12 @@ namespace Vision
                 await DeviceManager.GetManager().SetPRBS(ChannelIndex + 1, _Patterntype);
                        
                 }
+            }
+            catch (Exception ex)
+            {
+                MainController.GetManager().EnterBusyState(false, "");
+                App.LogError(GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, ex);
+            }
         }
 
         /// <summary>
