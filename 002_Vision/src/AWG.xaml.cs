@@ -234,7 +234,7 @@ namespace Vision
                 }
 
                 // Type must match one of these exact strings, case included; any other value adds
-                // nothing and still reaches the success message below.
+                // nothing, and the success message below is then not shown.
                 if (data.Type == "Chirp Function")
                 {
                     ChirpFunction waveform = new ChirpFunction();
@@ -593,9 +593,10 @@ namespace Vision
                     waveform.OSR = data.OSR;
                     AddWaveform(waveform);
                 }
-                // This message shows even when Type matched no branch or AddWaveform returned
-                // early on a failed generate, so it confirms only that the file parsed.
-                MLMsgBox.Show("Success", "File was read successfully.", MessageBoxType.Information);
+                // This message shows only when the list holds a waveform of the file's name, so a
+                // Type that matched no branch or a failed generate does not report success.
+                if (MainController.GetManager().GeneratedWaveform.Contains(data.WaveFormName))
+                    MLMsgBox.Show("Success", "File was read successfully.", MessageBoxType.Information);
             }
             catch (Exception exception)
             {

@@ -253,10 +253,10 @@ namespace Vision
         {
             // A button is selected unless its panel is Hidden, so Document, Float and any docked
             // state all count as shown.
-            SetState(4, (!(DockingManager.GetState(this.channel4) == DockState.Hidden)));
-            SetState(3, (!(DockingManager.GetState(this.channel3) == DockState.Hidden)));
-            SetState(2, (!(DockingManager.GetState(this.channel2) == DockState.Hidden)));
-            SetState(1, (!(DockingManager.GetState(this.channel1) == DockState.Hidden)));
+            SetState(4, (!(DockingManager.GetState(this.Channel4) == DockState.Hidden)));
+            SetState(3, (!(DockingManager.GetState(this.Channel3) == DockState.Hidden)));
+            SetState(2, (!(DockingManager.GetState(this.Channel2) == DockState.Hidden)));
+            SetState(1, (!(DockingManager.GetState(this.Channel1) == DockState.Hidden)));
             e.Handled = true;
         }
 
@@ -302,9 +302,9 @@ namespace Vision
         void UpdateChannelView(int channel, DockState state)
         {
             bool newstate = false;
-            // Only Document and Float count as visible; any other state leaves newstate false, the
-            // same as Hidden.
-            if ((state == DockState.Document) || (state == DockState.Float))//it is visible
+            // Document, Float and a docked side count as visible, as when the window loads; any
+            // other state leaves newstate false, the same as Hidden.
+            if ((state == DockState.Document) || (state == DockState.Float) || (state == DockState.Dock))//it is visible
             {
                 newstate = true;
             }

@@ -85,7 +85,7 @@ namespace Vision
             {
                 // The sample count comes from the controller, not from the arrays passed to
                 // setData. If it exceeds their length, the indexing below throws and the outer
-                // catch only logs it.
+                // catch reports it.
                 int Samples = this.MainController.NbSamples;
                 double linerate = (double)ntb_lineratein.Value;
                 // The cast to int truncates any fractional pattern length, so 127.9 becomes 127.
@@ -105,7 +105,7 @@ namespace Vision
                 {
                     try
                     {
-                        StreamWriter sw = new StreamWriter(sfd.FileName);
+                        using StreamWriter sw = new StreamWriter(sfd.FileName);
                         // Write the Calibration Factor to the file
                         sw.WriteLine("[ACALIBRATIONFACTOR]");
                         sw.WriteLine("1");
@@ -181,8 +181,7 @@ namespace Vision
                                 
                                 }
 
-                        // If a write throws, the writer is never closed and the file can stay
-                        // open.
+                        // If a write throws, the using declaration still closes the writer.
                         sw.Close();
                     }
                     catch (IOException LException)
@@ -203,6 +202,7 @@ namespace Vision
             }
             catch (Exception LException)
             {
+                MLMsgBox.Show("It wasn't possible to export the data. " + LException.Message, MessageBoxType.Error);
                 App.LogError(this.GetType().Name, MethodBase.GetCurrentMethod().Name, LException);
             }
             e.Handled = true;

@@ -97,12 +97,15 @@ namespace Vision
         }
 
         /// <summary>
-        /// The setter changes only the header gradient, and the getter returns _channelColor, which
-        /// this setter never writes.
+        /// Shows the colour in the header gradient and keeps a copy for the getter.
         /// </summary>
         public Color ChannelColor
         {
-            set => this.color2.Color = value;
+            set
+            {
+                this.color2.Color = value;
+                this._channelColor = value;
+            }
             get => _channelColor;
         }
 
