@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.IO;
@@ -84,7 +85,7 @@ namespace Vision
             {
                 // The sample count comes from the controller, not from the arrays passed to
                 // setData. If it exceeds their length, the indexing below throws and the outer
-                // catch only logs it.
+                // catch reports it.
                 int Samples = this.MainController.NbSamples;
                 double linerate = (double)ntb_lineratein.Value;
                 // The cast to int truncates any fractional pattern length, so 127.9 becomes 127.
@@ -104,7 +105,7 @@ namespace Vision
                 {
                     try
                     {
-                        StreamWriter sw = new StreamWriter(sfd.FileName);
+                        using StreamWriter sw = new StreamWriter(sfd.FileName);
                         // Write the Calibration Factor to the file
                         sw.WriteLine("[ACALIBRATIONFACTOR]");
                         sw.WriteLine("1");
@@ -131,21 +132,21 @@ namespace Vision
                         sw.WriteLine("0");
 
                         sw.WriteLine("[LINERATE]");
-                        // The numeric headers are written with the current culture's number
-                        // format, as are the sample values below.
-                        sw.WriteLine(linerate);
+                        // The numeric headers are written in the invariant number format, with a
+                        // dot as decimal separator, as are the sample values below.
+                        sw.WriteLine(linerate.ToString(CultureInfo.InvariantCulture));
                         sw.WriteLine("[MODE]");
                         sw.WriteLine("NRZ");
                         sw.WriteLine("[INPUTFREQUENCY]");
                         sw.WriteLine("156.25");
                         sw.WriteLine("[SAMPLINGFREQUENCY]");
-                        sw.WriteLine(setting.DACSamplingFrequency);
+                        sw.WriteLine(setting.DACSamplingFrequency.ToString(CultureInfo.InvariantCulture));
                         sw.WriteLine("[REFERENCECLOCK]");
                         sw.WriteLine("0");
                         sw.WriteLine("[NUMBEROFPACKET]");
                         // This writes a double, so a sample count that is not a multiple of 512
                         // gives a fractional packet count, e.g. 1000 samples write 1.953125.
-                        sw.WriteLine((double)Samples / 512);
+                        sw.WriteLine(((double)Samples / 512).ToString(CultureInfo.InvariantCulture));
 
                         sw.WriteLine("[PATTERNLENGTH]");
                         sw.WriteLine(PatternLenbth);
@@ -176,12 +177,11 @@ namespace Vision
                                 {                                   
                                 // Each line is the folded time fraction followed by the captured
                                 // value for that sample.
-                                sw.WriteLine(xPattern[i].ToString()+","+yValue[i].ToString());
+                                sw.WriteLine(xPattern[i].ToString(CultureInfo.InvariantCulture)+","+yValue[i].ToString(CultureInfo.InvariantCulture));
                                 
                                 }
 
-                        // If a write throws, the writer is never closed and the file can stay
-                        // open.
+                        // If a write throws, the using declaration still closes the writer.
                         sw.Close();
                     }
                     catch (IOException LException)
@@ -202,6 +202,7 @@ namespace Vision
             }
             catch (Exception LException)
             {
+                MLMsgBox.Show("It wasn't possible to export the data. " + LException.Message, MessageBoxType.Error);
                 App.LogError(this.GetType().Name, MethodBase.GetCurrentMethod().Name, LException);
             }
             e.Handled = true;
