@@ -258,11 +258,11 @@ namespace ML
             foreach (var prop in lst.GetType().GetProperties())
             {
                 // The indexer is the only property with index parameters, and its type is T, so
-                // this inspects T's own properties. Types are matched by Name only.
+                // this inspects T's own properties for collections of T.
                 if (prop.GetIndexParameters().Length != 0)
                     foreach (var nestedProp in prop.PropertyType.GetProperties())
                     {
-                        if (nestedProp.PropertyType.Name == typeof(ObservableCollection<T>).Name)
+                        if (nestedProp.PropertyType == typeof(ObservableCollection<T>))
                             foreach (var smx in lst)
                             {
                                 var nestedCollection = (ObservableCollection<T>)nestedProp.GetValue(smx);

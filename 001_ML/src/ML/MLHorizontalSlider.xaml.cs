@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -141,6 +142,26 @@ namespace ML
                 // The previous value comes from the last text box content, not from the earlier
                 // SliderValue. Text that does not parse, in either argument, is reported as 0.
                 OnValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(previousValue, newValue));
+            }
+            else if (e.Property.Name == "TextBoxStyleReadOnly")
+            {
+                if ((bool)e.NewValue)
+                {
+                    textBox.Background = Brushes.Transparent;
+                    textBox.Foreground = Brushes.White;
+                    textBox.Visibility = Visibility.Hidden;
+                    txtblock.Visibility = Visibility.Visible;
+                    bordertxtblock.Visibility = Visibility.Visible;
+
+                }
+                else
+                {
+                    textBox.Visibility = Visibility.Visible;
+                    txtblock.Visibility = Visibility.Hidden;
+                    bordertxtblock.Visibility = Visibility.Hidden;
+                    textBox.Background = Brushes.White;
+                    textBox.Foreground = Brushes.Black;
+                }
             }
         }
         public bool ShowTextValue
@@ -290,32 +311,12 @@ namespace ML
         public bool TextBoxStyleReadOnly
         {
             get => (bool)GetValue(TextBoxStyleReadOnlyProperty);
-            set
-            {
-                SetValue(TextBoxStyleReadOnlyProperty, value);
-                if (value)
-                {
-                    textBox.Background = Brushes.Transparent;
-                    textBox.Foreground = Brushes.White;
-                    textBox.Visibility = Visibility.Hidden;
-                    txtblock.Visibility = Visibility.Visible;
-                    bordertxtblock.Visibility = Visibility.Visible;
-
-                }
-                else
-                {
-                    textBox.Visibility = Visibility.Visible;
-                    txtblock.Visibility = Visibility.Hidden;
-                    bordertxtblock.Visibility = Visibility.Hidden;
-                    textBox.Background = Brushes.White;
-                    textBox.Foreground = Brushes.Black;
-                }
-            }
+            set => SetValue(TextBoxStyleReadOnlyProperty, value);
         }
 
         public static readonly DependencyProperty TextBoxStyleReadOnlyProperty =
             DependencyProperty.Register("TextBoxStyleReadOnly", typeof(bool), typeof(MLHorizontalSlider),
-                new PropertyMetadata { DefaultValue = false });
+                new PropertyMetadata(false, OnDependencyChangeWrapper));
 
         public Brush TextBoxBorderBrush
         {
@@ -400,9 +401,10 @@ namespace ML
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             double result = 0;
-            // Each typed chunk is checked on its own. It passes only if it is "-" or parses as a
-            // double. The range and step of the full text are checked in TextBox_OnTextChanged.
-            e.Handled = !e.Text.Equals("-") && !double.TryParse(e.Text, out result);
+            // Each typed chunk is checked on its own. It passes only if it is "-", the decimal
+            // separator or parses as a double. The full text is checked in TextBox_OnTextChanged.
+            e.Handled = !e.Text.Equals("-") && !e.Text.Equals(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator)
+                        && !double.TryParse(e.Text, out result);
         }
 
         public event DataObjectPastingEventHandler OnPaste;
@@ -435,7 +437,7 @@ namespace ML
             }
             else
             {
-                double.TryParse(TextBoxContent, out var input);
+                var parsed = double.TryParse(TextBoxContent, out var input);
 
                 // The bounds are parsed again on every edit, so changes to MinVal, MaxVal or Step
                 // apply to the next keystroke. Text that does not parse becomes 0.
@@ -443,12 +445,14 @@ namespace ML
                 double.TryParse(MaxVal, out maxVal_);
                 double.TryParse(Step, out step_);
 
-                // The step rule measures multiples from zero, not from MinVal. With Step "2" and
-                // MinVal "1", the values 2 and 4 pass and 3 fails. A Step of "0" makes x % 0 NaN,
-                // so every value fails.
-                isValid = input >= minVal_
+                // Text that does not parse, such as "1-" or a lone separator, is invalid. The step
+                // rule measures multiples from zero, not from MinVal, within a small tolerance for
+                // fractional steps. With Step "2" and MinVal "1", the values 2 and 4 pass and 3
+                // fails. A Step of "0" makes the remainder NaN, so every value fails.
+                isValid = parsed
+                          && input >= minVal_
                           && input <= maxVal_
-                          && (input % step_) == 0;
+                          && Math.Abs(Math.IEEERemainder(input, step_)) <= Math.Abs(step_) * 1e-9;
             }
 
             if (!isValid)
@@ -460,6 +464,8 @@ namespace ML
             }
             else
             {
+                ClearValue(TextBoxBorderBrushProperty);
+                ClearValue(TextBoxBorderThicknessProperty);
                 // Writing SliderValue raises OnValueChanged before oldValue is updated below, so
                 // listeners get the text from before this edit as the previous value. An invalid
                 // entry never reaches SliderValue, so the slider keeps the last valid value.

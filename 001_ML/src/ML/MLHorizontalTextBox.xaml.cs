@@ -776,14 +776,16 @@ namespace ML
         }
 
         /// <summary>
-        /// Checks typed input before it reaches the TextBox. The candidate is always the current
-        /// text with the new characters added at the end, so the whole value is re-checked on every
-        /// keystroke. Setting e.Handled drops the keystroke, and the text stays as it was.
+        /// Checks typed input before it reaches the TextBox. The Double, negative Integer and Byte
+        /// rules check text, the value the box would hold after the keystroke; the others check
+        /// the current text with the new characters added at the end. Setting e.Handled drops the
+        /// keystroke, and the text stays as it was.
         /// </summary>
         private void txt_textBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             // Starts as true, so a case that leaves it alone lets the input through.
             var isValid = true;
+            var text = txt_textBox.Text.Remove(txt_textBox.SelectionStart, txt_textBox.SelectionLength).Insert(txt_textBox.SelectionStart, e.Text);
             switch (ValidationType)
             {
                 case Validation.Binary:
@@ -799,16 +801,17 @@ namespace ML
                 case Validation.Double:
                     if (AllowNegative)
                     {
-                        // With DecimalPoints = 2 the pattern is ^-?[0-9]+[.]?[0-9]{0,2}$. "-12.34"
-                        // passes and "12.345" is refused. At least one digit is needed before the
-                        // point, so a leading "." or a lone "-" is refused as the first keystroke.
-                        isValid = Regex.IsMatch((txt_textBox.Text + e.Text), @"^-?[0-9]+[.]?[0-9]{0," + DecimalPoints.ToString() + "}$");
+                        // With DecimalPoints = 2 the pattern is ^-?([0-9]+[.]?[0-9]{0,2})?$. "-12.34"
+                        // passes and "12.345" is refused. A lone "-" passes so a negative number
+                        // can be started, but a digit is needed before the point, so a leading "."
+                        // is refused.
+                        isValid = Regex.IsMatch(text, @"^-?([0-9]+[.]?[0-9]{0," + DecimalPoints.ToString() + "})?$");
                     }
                     else
                     {
                         // The same rule as above without the optional minus sign, so any "-" is
                         // refused.
-                        isValid = Regex.IsMatch((txt_textBox.Text + e.Text), @"^[0-9]+[.]?[0-9]{0," + DecimalPoints.ToString() + "}$");
+                        isValid = Regex.IsMatch(text, @"^[0-9]+[.]?[0-9]{0," + DecimalPoints.ToString() + "}$");
                     }
                     break;
                 case Validation.Integer:
@@ -816,7 +819,7 @@ namespace ML
                     {
                         // The star lets a lone "-" pass as the first keystroke, so a negative
                         // number can be started.
-                        isValid = Regex.IsMatch((txt_textBox.Text + e.Text), @"^-?[0-9]*$");
+                        isValid = Regex.IsMatch(text, @"^-?[0-9]*$");
                     }
                     else
                     {
@@ -847,7 +850,7 @@ namespace ML
                     // The whole text must be a number from 0 to 255, with up to three digits. For
                     // example, "25" followed by "5" passes, "25" followed by "6" is refused, and
                     // "0" followed by "07" gives "007", which passes.
-                    isValid = Regex.IsMatch((txt_textBox.Text + e.Text), @"^([01]?[0-9]?[0-9]|2[0-4][0-9]|25[0-5])$");
+                    isValid = Regex.IsMatch(text, @"^([01]?[0-9]?[0-9]|2[0-4][0-9]|25[0-5])$");
                     break;
                 case Validation.None:
                     isValid = true;
@@ -876,18 +879,17 @@ namespace ML
             var text = string.Empty;
 
             // When there is a selection, the candidate text is built by substituting the pasted
-            // text for it. With no selection, the pasted text is appended at the end, whatever the
-            // caret position.
+            // text for it. With no selection, the pasted text is inserted at the caret.
             if (!string.IsNullOrEmpty(textBox.SelectedText))
             {
                 // Windows line breaks are removed before the check, so a multi-line clipboard
-                // value is checked as a single line. The clipboard is read as Unicode text; if no
-                // Unicode text is available, the ToString call throws.
-                text = textBox.Text.Replace(textBox.SelectedText, e.SourceDataObject.GetData(DataFormats.UnicodeText).ToString().Replace( "\r\n", string.Empty));
+                // value is checked as a single line. The clipboard is read as Unicode text; data
+                // without Unicode text is checked as an empty paste.
+                text = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, (e.SourceDataObject.GetData(DataFormats.UnicodeText) as string ?? string.Empty).Replace( "\r\n", string.Empty));
             }
             else
             {
-                text = textBox.Text + e.SourceDataObject.GetData(DataFormats.UnicodeText).ToString().Replace("\r\n", string.Empty);
+                text = textBox.Text.Insert(textBox.CaretIndex, (e.SourceDataObject.GetData(DataFormats.UnicodeText) as string ?? string.Empty).Replace("\r\n", string.Empty));
             }
             var isValid = true;
             switch (ValidationType)

@@ -196,25 +196,27 @@ namespace ML {
         /// </summary>
         private void tap_value_TextChanged(object sender, TextChangedEventArgs e) {
             int q;
-            int.TryParse(TextBoxContent, out q);
+            bool parsed = int.TryParse(TextBoxContent, out q);
             int.TryParse(MaxVal, out maxVal_);
             int.TryParse(MinVal, out minVal_);
             int.TryParse(Step, out step_);
             if (step_ == 0 || step_ > (maxVal_ - minVal_)) {
                 throw new InvalidRangeException();
             }
-            // "-" alone or an empty box is incomplete input. Otherwise the value must lie in range
-            // and be a multiple of Step counted from zero: with Min 1, Max 9 and Step 2, 4 is
+            // "-" alone or an empty box is incomplete input. Otherwise the value must parse, lie in
+            // range and be a multiple of Step counted from zero: with Min 1, Max 9 and Step 2, 4 is
             // valid and 3 is not.
             if (TextBoxContent.Equals("-") || TextBoxContent.Equals(string.Empty)) {
                 isValid_ = false;
             } else {
-                isValid_ = (q >= minVal_) && (q <= maxVal_) && (q % step_ == 0);
+                isValid_ = parsed && (q >= minVal_) && (q <= maxVal_) && (q % step_ == 0);
             }
             if (!isValid_) {
                 TextBoxBorderBrush = Brushes.Red;
                 TextBoxBorderThickness = new Thickness(2);
             } else {
+                ClearValue(TextBoxBorderBrushProperty);
+                ClearValue(TextBoxBorderThicknessProperty);
                 // Only valid text reaches SliderValue, which moves the slider through its binding.
                 SliderValue = TextBoxContent;
             }
