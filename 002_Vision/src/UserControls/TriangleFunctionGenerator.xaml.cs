@@ -11,17 +11,6 @@ using System.Runtime.ConstrainedExecution;
 
 
 
-namespace Vision
-{
-    public enum FrequencyUnit
-    {
-        Hz = 0,
-        KHz = 1,
-        MHz = 2,
-        GHz = 3
-    }
-}
-
 namespace Vision.UserControls
 {
 
