@@ -41,7 +41,7 @@ namespace ML
         /// The DPI the visual is drawn at on each axis, (96, 96) at 100 % scaling or before the
         /// visual is shown.
         /// </summary>
-        public static Point GetTransformedPoint(Visual visual)
+        public static Point GetDpi(Visual visual)
         {
             PresentationSource source = PresentationSource.FromVisual(visual);
             if (source == null)

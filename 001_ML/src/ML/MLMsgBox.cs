@@ -756,7 +756,7 @@ namespace ML
       get
       {
         double o = 1.0;
-        Point DPI = MLChromelessWindowInterop.GetTransformedPoint(this);
+        Point DPI = MLChromelessWindowInterop.GetDpi(this);
         if (DPI.Y != 96) o = o + ((DPI.Y - 96) / 96);
         return o;
       }
