@@ -46,7 +46,6 @@ namespace ML
     public static readonly DependencyProperty ShowMaximiseButtonProperty;
     public static readonly DependencyProperty ShowTitleBarProperty;
     private bool dragIsIn = false;
-    private bool flag = false;
     /// <summary>
     /// Recorded on header mouse down but not read again in this class.
     /// </summary>
@@ -63,13 +62,13 @@ namespace ML
     {
       double dpiscale = SystemHelper.GetCurrentDPIScaleFactor();
 
-      var window = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
+      var screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
 
       this.SizeChanged += OnSizeChanged;
       this.StateChanged += OnStateChanged;
       this.Loaded += OnLoaded;
       this.Closed += MLMsgBox_Closed;
-      System.Drawing.Rectangle rect = window.WorkingArea;
+      System.Drawing.Rectangle rect = screen.WorkingArea;
 
       // Converts the working-area height from device pixels to WPF units. For example, a height of
       // 1040 at a scale of 1.25 gives (1040 + 16) / 1.25 = 844.8.
@@ -196,14 +195,12 @@ namespace ML
     private void OnLoaded(object sender, RoutedEventArgs e)
     {
       // get handle to working area by getting handle to form housing current WPF window
-      var window = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
+      var screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
 
-      // The names do not match the values. X holds the working-area width and Y holds the height,
-      // and OnSizeChanged compares them in that order.
-      double height = window.WorkingArea.Width;
-      var halfHeight = window.WorkingArea.Height;
+      double width = screen.WorkingArea.Width;
+      var height = screen.WorkingArea.Height;
 
-      this.previousScreenBounds = new Point(height, halfHeight);
+      this.previousScreenBounds = new Point(width, height);
       // These limits keep the box between 200x100 and 400x200, overriding the MaxHeight set in the
       // constructor.
       this.MinHeight = 100;
@@ -222,11 +219,11 @@ namespace ML
 
     private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
     {
-      var window = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
-      double height = window.WorkingArea.Width;
-      var halfHeight = window.WorkingArea.Height;
+      var screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
+      double width = screen.WorkingArea.Width;
+      var height = screen.WorkingArea.Height;
 
-      this.previousScreenBounds = new Point(height, halfHeight);
+      this.previousScreenBounds = new Point(width, height);
 
       this.RefreshWindowState();
     }
@@ -245,16 +242,16 @@ namespace ML
         // changes.  In this case the window position and size has changed, but there is no indication given to
         // the window procedure that told us this.  Thus, the window frame didn't update as a result.  This gives
         // us a chance to do it ourselves.
-        var window = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
+        var screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
 
         // A change in working area while maximized is only noticed here, by comparing against the
         // bounds saved at load or at the last display change.
-        if (this.previousScreenBounds.X != window.WorkingArea.Width || this.previousScreenBounds.Y != window.WorkingArea.Height)
+        if (this.previousScreenBounds.X != screen.WorkingArea.Width || this.previousScreenBounds.Y != screen.WorkingArea.Height)
         {
-          double height = window.WorkingArea.Width;
-          var halfHeight = window.WorkingArea.Height;
+          double width = screen.WorkingArea.Width;
+          var height = screen.WorkingArea.Height;
 
-          this.previousScreenBounds = new Point(height, halfHeight);
+          this.previousScreenBounds = new Point(width, height);
           this.RefreshWindowState();
         }
       }
@@ -313,12 +310,12 @@ namespace ML
     /// </summary>
     private void OnStateChanged(object sender, EventArgs e)
     {
-      var window = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
+      var screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
       Thickness WSMargin = new Thickness(0d);
       if (this.WindowState != WindowState.Maximized)
       {
         double dpiscale = SystemHelper.GetCurrentDPIScaleFactor();
-        System.Drawing.Rectangle rect = window.WorkingArea;
+        System.Drawing.Rectangle rect = screen.WorkingArea;
         // Leaving the maximized state restores the working-area height cap from the constructor
         // and removes the width cap.
         this.MaxHeight = (rect.Height + 16) / dpiscale;
@@ -380,16 +377,14 @@ namespace ML
       if (e.LeftButton == MouseButtonState.Pressed && HeaderBar is Grid && HeaderBar.IsMouseOver && WindowState == System.Windows.WindowState.Maximized && dragIsIn)
       {
         dragIsIn = false;
-        double ActualWidth = 0;
-        double ActualHeight = 0;
-        ActualWidth = this.Width;
-        ActualHeight = this.Height;
+        double widthBefore = this.Width;
+        double heightBefore = this.Height;
 
         // Keeps the grab point at the same relative spot once the window returns to normal size.
         // For example, a press at X = 150 on a width of 300 gives 0.5, so the window is placed
         // with its middle under the cursor.
-        double posXFraction = mouseDownPosition.X / ActualWidth; //Width before changing
-        double posYFraction = mouseDownPosition.Y / ActualHeight; //Height before changing
+        double posXFraction = mouseDownPosition.X / widthBefore; //Width before changing
+        double posYFraction = mouseDownPosition.Y / heightBefore; //Height before changing
 
         // The enclosing condition requires Maximized, so this is always false here and the offsets
         // are taken from the screen origin.
@@ -403,7 +398,7 @@ namespace ML
         {
           // On a secondary monitor, the window is shifted right by the width it had before the
           // restore.
-          Left = Left + ActualWidth;
+          Left = Left + widthBefore;
         }
 
 
@@ -1118,33 +1113,23 @@ namespace ML
       switch (image)
       {
         case MessageBoxImage.Warning:
-          ImageSource ws;
-          imgTitle.Source = ws = ToImageSource(System.Drawing.SystemIcons.Warning);
-          img.Source = ws;
+          img.Source = imgTitle.Source = ToImageSource(System.Drawing.SystemIcons.Warning);
           break;
 
         case MessageBoxImage.Question:
-          ImageSource qs;
-          imgTitle.Source = qs = ToImageSource(System.Drawing.SystemIcons.Question);
-          img.Source = qs;
+          img.Source = imgTitle.Source = ToImageSource(System.Drawing.SystemIcons.Question);
           break;
 
         case MessageBoxImage.Information:
-          ImageSource iis;
-          imgTitle.Source = iis = ToImageSource(System.Drawing.SystemIcons.Information);
-          img.Source = iis;
+          img.Source = imgTitle.Source = ToImageSource(System.Drawing.SystemIcons.Information);
           break;
 
         case MessageBoxImage.Error:
-          ImageSource es;
-          imgTitle.Source = es = ToImageSource(System.Drawing.SystemIcons.Error);
-          img.Source = es;
+          img.Source = imgTitle.Source = ToImageSource(System.Drawing.SystemIcons.Error);
           break;
 
         case MessageBoxImage.Exclamation:
-          ImageSource xs;
-          imgTitle.Source = xs = ToImageSource(System.Drawing.SystemIcons.Exclamation);
-          img.Source = xs;
+          img.Source = imgTitle.Source = ToImageSource(System.Drawing.SystemIcons.Exclamation);
           break;
 
         default:
