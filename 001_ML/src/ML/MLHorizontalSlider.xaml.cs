@@ -216,14 +216,11 @@ namespace ML
 
         public string MaxVal
         {
-            get => (string)GetValue(MaxVallProperty);
-            set => SetValue(MaxVallProperty, value);
+            get => (string)GetValue(MaxValProperty);
+            set => SetValue(MaxValProperty, value);
         }
          
-        /// <summary>
-        /// Bindings use the registered name "MaxVal", not the field name.
-        /// </summary>
-        public static readonly DependencyProperty MaxVallProperty =
+        public static readonly DependencyProperty MaxValProperty =
             DependencyProperty.Register("MaxVal", typeof(string), typeof(MLHorizontalSlider),
                 new PropertyMetadata { DefaultValue = "10" });
 

@@ -114,7 +114,7 @@ namespace ML {
         /// </summary>
         void OnDependencyChanged(DependencyPropertyChangedEventArgs e) {
             if (e.Property.Name == "SliderValue") {
-                OnValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(string.IsNullOrEmpty(oldValue) ? 0L : Convert.ToDouble(oldValue), Convert.ToDouble(SliderValue)));            
+                OnValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(string.IsNullOrEmpty(oldValue) ? 0.0 : Convert.ToDouble(oldValue), Convert.ToDouble(SliderValue)));            
                 oldValue = SliderValue;
             }
         }
@@ -169,8 +169,7 @@ namespace ML {
         /// decimal points never reach the text.
         /// </summary>
         private void tap_value_PreviewTextInput(object sender, TextCompositionEventArgs e) {
-            int q = 0;
-            e.Handled = !e.Text.Equals("-") && !int.TryParse(e.Text, out q);
+            e.Handled = !e.Text.Equals("-") && !int.TryParse(e.Text, out _);
         }
 
         /// <summary>
@@ -180,8 +179,7 @@ namespace ML {
         private void tap_value_Pasting(object sender, DataObjectPastingEventArgs e) {
             if (e.DataObject.GetDataPresent(typeof(String))) {
                 string clipText = (string) (e.DataObject.GetData(typeof(String)));
-                int prueba = 0;
-                if (clipText.Equals("-") || int.TryParse(clipText, out prueba)) {
+                if (clipText.Equals("-") || int.TryParse(clipText, out _)) {
                     return;
                 }
             }
@@ -195,8 +193,7 @@ namespace ML {
         /// at once. With Min 0 and Max 10, Step 1 passes and Step 20 throws.
         /// </summary>
         private void tap_value_TextChanged(object sender, TextChangedEventArgs e) {
-            int q;
-            bool parsed = int.TryParse(TextBoxContent, out q);
+            bool parsed = int.TryParse(TextBoxContent, out int input);
             int.TryParse(MaxVal, out maxVal_);
             int.TryParse(MinVal, out minVal_);
             int.TryParse(Step, out step_);
@@ -209,7 +206,7 @@ namespace ML {
             if (TextBoxContent.Equals("-") || TextBoxContent.Equals(string.Empty)) {
                 isValid_ = false;
             } else {
-                isValid_ = parsed && (q >= minVal_) && (q <= maxVal_) && (q % step_ == 0);
+                isValid_ = parsed && (input >= minVal_) && (input <= maxVal_) && (input % step_ == 0);
             }
             if (!isValid_) {
                 TextBoxBorderBrush = Brushes.Red;
@@ -220,8 +217,8 @@ namespace ML {
                 // Only valid text reaches SliderValue, which moves the slider through its binding.
                 SliderValue = TextBoxContent;
             }
-            // Raised even for invalid text. q is 0 when the text does not parse.
-            OnTextChanged?.Invoke(this, q);
+            // Raised even for invalid text. input is 0 when the text does not parse.
+            OnTextChanged?.Invoke(this, input);
         }
 
         public event RoutedPropertyChangedEventHandler<double> OnValueChanged;
