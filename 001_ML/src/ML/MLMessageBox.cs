@@ -193,11 +193,11 @@ namespace ML
         {
             msg.Visibility = Visibility.Hidden;
             window.Close();
-            // StateMessage == 0 is the Cancel-only layout, where this lone button reports UNSTATE
+            // StateMessage == MESSAGEBUTTONS.Cancel is the Cancel-only layout, where this lone button reports UNSTATE
             // and Cancel. Otherwise it is the first of two buttons and reports STATE1 with OK or
             // Yes.
-            State = StateMessage == 0 ? BUTTONSTATE.UNSTATE : BUTTONSTATE.STATE1;
-            Result = StateMessage == 0 ? MessageBoxResult.Cancel : (StateMessage == MESSAGEBUTTONS.OkCancel ? MessageBoxResult.OK : MessageBoxResult.Yes);
+            State = StateMessage == MESSAGEBUTTONS.Cancel ? BUTTONSTATE.UNSTATE : BUTTONSTATE.STATE1;
+            Result = StateMessage == MESSAGEBUTTONS.Cancel ? MessageBoxResult.Cancel : (StateMessage == MESSAGEBUTTONS.OkCancel ? MessageBoxResult.OK : MessageBoxResult.Yes);
         }
 
         private void Button2_OnClick(object sender, RoutedEventArgs e)
@@ -206,7 +206,7 @@ namespace ML
             window.Close();
             State = BUTTONSTATE.STATE2;
             // Cancel and OkCancel both map the second button to Cancel, and YesNo maps it to No.
-            Result = ((StateMessage == 0 || StateMessage == MESSAGEBUTTONS.OkCancel) ? MessageBoxResult.Cancel : MessageBoxResult.No);
+            Result = ((StateMessage == MESSAGEBUTTONS.Cancel || StateMessage == MESSAGEBUTTONS.OkCancel) ? MessageBoxResult.Cancel : MessageBoxResult.No);
         }
 
         public Window Show(string message, MESSAGEBUTTONS btns = MESSAGEBUTTONS.Cancel, string title = "", string[] btnMessage = null)
