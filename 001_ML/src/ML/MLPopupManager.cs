@@ -63,13 +63,11 @@ namespace ML
             // always enumerate.
             if (popupMap.Count <= 0)
             {
-                IEnumerable<IMLPopup> popups = new List<IMLPopup>();
-                return popups;
+                return new List<IMLPopup>();
             }
             // This is a lazy query over the live map, so closing popups while enumerating it can
             // throw.
-            var items = popupMap.Select(p => p.Value);
-            return items;
+            return popupMap.Select(p => p.Value);
         }
         public IMLPopup GetPopup(string name = "")
         {
@@ -78,8 +76,7 @@ namespace ML
                 return null;
             }
             // An unknown name, including the default empty string, yields null.
-            var items = popupMap.Where(p => p.Key == name).Select(p => p.Value);
-            return items.FirstOrDefault();
+            return popupMap.Where(p => p.Key == name).Select(p => p.Value).FirstOrDefault();
         }
         /// <summary>
         /// shows a popup
@@ -238,7 +235,7 @@ namespace ML
                 var popup = popupMap[name];
                 if (null != popup)
                 {
-                    updater(popup as IMLPopup);
+                    updater(popup);
                 }
             }
         }
