@@ -209,7 +209,7 @@ namespace ML
             DependencyObject dep = parent as DependencyObject;
             if (dep != null)
             {
-                lst.Add(parent as DependencyObject);
+                lst.Add(dep);
                 foreach (var x in LogicalTreeHelper.GetChildren(dep))
                 {
                     FindLogicalChildren(x, lst);
@@ -227,7 +227,7 @@ namespace ML
             DependencyObject dep = parent as DependencyObject;
             if (dep != null)
             {
-                lst.Add(parent as DependencyObject);
+                lst.Add(dep);
                 int count = VisualTreeHelper.GetChildrenCount(dep);
                 for (int i = 0; i < count; ++i)
                 {
@@ -239,19 +239,19 @@ namespace ML
         }
 
         /// <summary>
-        /// Removes the first element equal to sm. When nothing matches at this level, it repeats
+        /// Removes the first element equal to item. When nothing matches at this level, it repeats
         /// the search in each element's collection properties.
         /// </summary>
-        public static void Remove<T>(this ObservableCollection<T> lst, T sm)
+        public static void Remove<T>(this ObservableCollection<T> lst, T item)
         {
             if (lst.Count == 0)
                 return;
 
-            var matchedSm = lst.Where(i => i.Equals(sm)).FirstOrDefault();
+            var matchedItem = lst.Where(i => i.Equals(item)).FirstOrDefault();
 
-            if (matchedSm != null)
+            if (matchedItem != null)
             {
-                lst.Remove(matchedSm);
+                lst.Remove(matchedItem);
                 return;
             }
 
@@ -263,11 +263,11 @@ namespace ML
                     foreach (var nestedProp in prop.PropertyType.GetProperties())
                     {
                         if (nestedProp.PropertyType == typeof(ObservableCollection<T>))
-                            foreach (var smx in lst)
+                            foreach (var element in lst)
                             {
-                                var nestedCollection = (ObservableCollection<T>)nestedProp.GetValue(smx);
+                                var nestedCollection = (ObservableCollection<T>)nestedProp.GetValue(element);
                                 if (nestedCollection != null)
-                                    Remove(nestedCollection, sm);
+                                    Remove(nestedCollection, item);
                             }
                     }
             }
