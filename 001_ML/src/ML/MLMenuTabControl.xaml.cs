@@ -20,7 +20,7 @@ namespace ML
         /// The registered name must match the Binding path in MenuTabItemBaseStyle, or tab text and
         /// the info icon lose their theme brush.
         /// </summary>
-        private new static readonly DependencyProperty TabItemForegroungColorProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty TabItemForegroungColorProperty = DependencyProperty.Register(
             "TabItemForegroungColor",
             typeof(Brush),
             typeof(MLMenuTabControl),
