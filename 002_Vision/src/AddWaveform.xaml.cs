@@ -18,7 +18,7 @@ namespace Vision
         /// <summary>
         /// The list order fixes the combo indexes that SetSettings and the switches rely on.
         /// </summary>
-        List<string> Waveform { get; set; }
+        List<string> WaveformTypes { get; set; }
 
         List<string> OSR { get; set; }
 
@@ -34,7 +34,7 @@ namespace Vision
         double Linerate;
         bool generated = false;
         bool IsEditing;
-        bool isFirtEntry = true;
+        bool isFirstEntry = true;
         FrequencyUnit unit;
         AWGMGR_OSR osr;
 
@@ -72,7 +72,7 @@ namespace Vision
             Linerate = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
             // Starts at LOW, matching index 0 of the OSR list.
             osr = AWGMGR_OSR.AWGMGR_OSR_0_;
-            Waveform = new List<string>()
+            WaveformTypes = new List<string>()
             {
                 "Chirp Function",
                 "Damped Oscillation",
@@ -106,7 +106,7 @@ namespace Vision
                 "FIXED SAMPLE RATE"
             };
 
-            cb_waveform.ItemsSource = Waveform;
+            cb_waveform.ItemsSource = WaveformTypes;
             cb_wvfrmmode.ItemsSource = WFM;
             cb_osr.ItemsSource = OSR;
 
@@ -122,9 +122,9 @@ namespace Vision
             // Only the first call sets the default selection. The tab index is captured before and
             // written back after, so the visible tab stays the same whatever the assignment
             // triggers.
-            if (isFirtEntry)
+            if (isFirstEntry)
             {
-                isFirtEntry = false;
+                isFirstEntry = false;
                 MainController.GetManager().WaveformSettingsViewModel.Selected = "Chirp Function";
             }
 
@@ -314,7 +314,7 @@ namespace Vision
                 // On save, sampling rate in is rebuilt from the line rate out and the OSR picked
                 // in cb_osr, not from the view model's OSR. For example, a line rate out of 8 with
                 // HIGH gives 12.
-                localWaveform.samplingfreqin = (double)(localWaveform.DAClineRateOut * MainController.GetManager().OSRToDoubleObj.Convert(this.osr));
+                localWaveform.samplingfreqin = localWaveform.DAClineRateOut * MainController.GetManager().OSRToDoubleObj.Convert(this.osr);
                 // An empty name box falls back to the type, so a saved entry never has an empty
                 // name.
                 if (tb_waveformname.Text != "")
@@ -326,7 +326,7 @@ namespace Vision
                 localWaveform.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                 localWaveform.waveformMode = MainController.GetManager().WaveformSettingsViewModel.GetWFM;
 
-                localWaveform.samplingfreqin = (double)(localWaveform.DAClineRateOut * MainController.GetManager().OSRToDoubleObj.Convert(this.osr));
+                localWaveform.samplingfreqin = localWaveform.DAClineRateOut * MainController.GetManager().OSRToDoubleObj.Convert(this.osr);
 
                 // Names are the key into the generated list. In editing mode an existing entry is
                 // replaced without asking. Otherwise the user must confirm. Answering No returns
@@ -969,7 +969,7 @@ namespace Vision
 
                 // For a pattern, the saved sampling rate in uses the line rate in times the OSR
                 // picked in cb_osr.
-                localPRBS.samplingfreqin = (double)(localPRBS.DAClineRateIn * MainController.GetManager().OSRToDoubleObj.Convert(this.osr));
+                localPRBS.samplingfreqin = localPRBS.DAClineRateIn * MainController.GetManager().OSRToDoubleObj.Convert(this.osr);
 
                 // Same rule as for waveforms: replace silently while editing, ask otherwise, and
                 // keep the window open on No.
@@ -1019,7 +1019,7 @@ namespace Vision
 
                 // For a multitone, the saved sampling rate in uses the line rate in times the OSR
                 // picked in cb_osr.
-                localMTG.samplingfreqin = (double)(localMTG.DAClineRateIn * MainController.GetManager().OSRToDoubleObj.Convert(this.osr));
+                localMTG.samplingfreqin = localMTG.DAClineRateIn * MainController.GetManager().OSRToDoubleObj.Convert(this.osr);
 
                 // Same rule as for waveforms: replace silently while editing, ask otherwise, and
                 // keep the window open on No.
