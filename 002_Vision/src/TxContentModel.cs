@@ -13,7 +13,7 @@ namespace Vision
     {
         #region Members
 
-        private ImageSource _source = new BitmapImage(new Uri(@"pack://application:,,,/Images/AWG-On.png")) as ImageSource;
+        private ImageSource _source = new BitmapImage(new Uri(@"pack://application:,,,/Images/AWG-On.png"));
         public int PatternType
         {
             get { return (int)_Patterntype; }
@@ -101,7 +101,7 @@ namespace Vision
                     PRBSVisibility = Visibility.Collapsed;
                     IsPRBSEnabled = false;
                     Foreground = bc.ConvertFromString("#5c5c5c") as Brush;
-                    Source = new BitmapImage(new Uri(@"pack://application:,,,/Images/AWG-On.png")) as ImageSource;
+                    Source = new BitmapImage(new Uri(@"pack://application:,,,/Images/AWG-On.png"));
 
                     // With a null waveform only the display switches to waveform mode and nothing
                     // is sent to the device.
@@ -136,7 +136,7 @@ namespace Vision
                     PRBSVisibility = Visibility.Visible;
                     IsPRBSEnabled = true;
                     Foreground = Brushes.White;
-                    Source = new BitmapImage(new Uri(@"pack://application:,,,/Images/PRBS-On.png")) as ImageSource;
+                    Source = new BitmapImage(new Uri(@"pack://application:,,,/Images/PRBS-On.png"));
 
                 // The pattern currently stored in PatternType is sent, so set PatternType before
                 // switching to PRBS mode.
