@@ -42,7 +42,7 @@ namespace Vision
         private static readonly DependencyProperty ChannelIndexProperty =
             DependencyProperty.Register("ChannelIndex", typeof(int), typeof(TxContent), new PropertyMetadata(0, new PropertyChangedCallback(OndependencyChanged)));
 
-        private List<string> Chtype { get; set; }
+        private List<string> PatternTypes { get; set; }
 
         public delegate void PropertyChangedEventHandler(int channelindex, bool ChEnable);
 
@@ -205,7 +205,7 @@ namespace Vision
             InitializePopup();
             // This pattern order must match the indexes used in SetChannelPattern. Changing one
             // without the other selects the wrong pattern.
-            Chtype = new List<string>
+            PatternTypes = new List<string>
             {
                 "PRBS 7",
                 "PRBS 9",
@@ -224,9 +224,8 @@ namespace Vision
             // The scale box starts at a minimum of 40, and no maximum is set here.
             cb_scale.MinValue = 40;
 
-            cb_prbs.ItemsSource = Chtype;
+            cb_prbs.ItemsSource = PatternTypes;
 
-            BrushConverter converter = new BrushConverter();
             // These limits assume a rate of 60 until SetLinerate is called. Math.Round(-5000 /
             // 60.0) is -83 and Math.Truncate(5000 / 60.0) is 83, so the skew range is -83..83.
             tb_skew.MinValue = Math.Round(-5000 / 60.0);
@@ -505,17 +504,17 @@ namespace Vision
         /// <summary>
         /// to the check wheather sdk is calibrated
         /// </summary>
-        /// <param name="iscalibrated">true/false</param>
+        /// <param name="isCalibrated">true/false</param>
         [AddToLog]
-        public void isCalibrated(bool iscalibrated)
+        public void SetCalibrated(bool isCalibrated)
         {
-            // isCalibrated can be called before the XAML elements exist, and then it does nothing.
+            // SetCalibrated can be called before the XAML elements exist, and then it does nothing.
             if (mode_switch == null)
             {
                 return;
             }
 
-            if (!iscalibrated)
+            if (!isCalibrated)
             {
                 mode_switch.IsEnabled = false;
                 SetChannelMode(false);
@@ -692,7 +691,7 @@ namespace Vision
             {
                 switch (type)
                 {
-                    // The enum-to-index mapping must follow the order of the Chtype list built in
+                    // The enum-to-index mapping must follow the order of the PatternTypes list built in
                     // UserControl_Loaded. Pattern types not listed leave the selection unchanged.
                     case AWGMGR_PATTERNTYPE.AWGMGR_PATTERNTYPE_PRBS7:
                         this.cb_prbs.SelectedIndex = 0;
@@ -1735,7 +1734,7 @@ namespace Vision
 
             // Any status other than CALIBRATIONFAILURE counts as calibrated. A failure disables
             // the advanced switch and forces basic mode before the limits are used.
-            this.isCalibrated(DeviceManager.GetManager().GetAmplitudeLimits(this.ChannelIndex + 1, ref this.min, ref this.max) != AWGMGR_STATUS.AWGMGR_STATUS_CALIBRATIONFAILURE);
+            this.SetCalibrated(DeviceManager.GetManager().GetAmplitudeLimits(this.ChannelIndex + 1, ref this.min, ref this.max) != AWGMGR_STATUS.AWGMGR_STATUS_CALIBRATIONFAILURE);
 
             if (this.hs_amp != null)
             {
