@@ -31,7 +31,7 @@ namespace Vision
             DependencyProperty.Register("ChannelIndex", typeof(int), typeof(Tx), new PropertyMetadata(0, OndependencyChanged));
         
 
-        private static readonly DependencyProperty ChannelColoProp =
+        private static readonly DependencyProperty ChannelColorProp =
         DependencyProperty.Register("ChannelColor", typeof(Brush), typeof(Tx), new PropertyMetadata(Brushes.Black, OndependencyChanged));
 
         
@@ -152,7 +152,7 @@ namespace Vision
 
                     // The device numbers channels from 1 while index counts from 0, so index 0 goes to
                     // device channel 1.
-                    bool send = await DeviceManager.GetManager().SetWaveform(index + 1, awgWaveform);
+                    await DeviceManager.GetManager().SetWaveform(index + 1, awgWaveform);
 
                     Vision.MainController.GetManager().EnterBusyState(false, "");
 
@@ -160,7 +160,7 @@ namespace Vision
                 
                     // Waits for the device to report its configuration after the upload; the result is
                     // not used.
-                    bool setcreate = await DeviceManager.GetManager().WaitForConfiguration();
+                    await DeviceManager.GetManager().WaitForConfiguration();
 
 
                 }
@@ -258,13 +258,13 @@ namespace Vision
                         {
                             MainController.EnterBusyState(true, "Sending data...");
 
-                            bool send = await DeviceManager.GetManager().SetWaveform(index + 1, awgWaveform);
+                            await DeviceManager.GetManager().SetWaveform(index + 1, awgWaveform);
 
                             MainController.EnterBusyState(false, "");
 
                             MainController.Tx[index].TxContent0.SetLoadBtnStat(true);
 
-                            bool setcreate = await DeviceManager.GetManager().WaitForConfiguration();
+                            await DeviceManager.GetManager().WaitForConfiguration();
 
 
                         }
@@ -284,27 +284,27 @@ namespace Vision
         }
 
         [AddToLog]
-        internal  void SetChannelStatus(bool v1, bool v2)
+        internal  void SetChannelStatus(bool status, bool trigger)
         {
-            TxContent0.SetChannelStatus(v1, v2);
+            TxContent0.SetChannelStatus(status, trigger);
         }
 
         [AddToLog]
-        internal void SetChannelScale(int scale, bool v1)
+        internal void SetChannelScale(int scale, bool trigger)
         {
-            TxContent0.SetChannelScale(scale, v1);
+            TxContent0.SetChannelScale(scale, trigger);
         }
 
         [AddToLog]
-        internal void SetChannelMode(AWGMGR_MODE mode, AWGMGR_PATTERNTYPE type, bool v1)
+        internal void SetChannelMode(AWGMGR_MODE mode, AWGMGR_PATTERNTYPE type, bool trigger)
         {
-            TxContent0.SetChannelMod(mode, type, v1);
+            TxContent0.SetChannelMod(mode, type, trigger);
         }
 
         [AddToLog]
-        internal void SetChannelModulation(AWGMGR_SIGMODULATION mode, bool v1)
+        internal void SetChannelModulation(AWGMGR_SIGMODULATION mode, bool trigger)
         {
-            TxContent0.SetChannelModulation(mode, v1);
+            TxContent0.SetChannelModulation(mode, trigger);
         }
 
         [AddToLog]
@@ -342,7 +342,7 @@ namespace Vision
             get { return isChannelEnabled_; }
             // Raises OnChannelEnableChanged after the field is stored, so handlers read the new
             // value.
-            set { isChannelEnabled_ = value; OnChannelEnableChanged?.Invoke(value); ; }
+            set { isChannelEnabled_ = value; OnChannelEnableChanged?.Invoke(value); }
         }
 
         [AddToLog]
