@@ -55,7 +55,7 @@ namespace Vision
         /// <summary>
         /// Current channel mode.
         /// </summary>
-        private ChannelControlModel.chmode chmode1;
+        private ChannelControlModel.chmode currentMode;
 
         /// <summary>
         /// FFT Object.
@@ -229,7 +229,7 @@ namespace Vision
                 // Plot data.
                 double[] y;
                 double[] x;
-                // Mode is read from the save icon's visibility, not from chmode1: ChangeMode shows
+                // Mode is read from the save icon's visibility, not from currentMode: ChangeMode shows
                 // img_save only in Analyzer mode, so the captured xValues/yValue arrays are
                 // plotted instead of the dropped waveform.
                 if (img_save.Visibility == Visibility.Visible)
@@ -292,7 +292,7 @@ namespace Vision
         [AddToLog]
         public Waveform GetWaveform()
         {
-            return (Waveform)waveform;
+            return waveform;
         }
 
         /// <summary>
@@ -311,7 +311,7 @@ namespace Vision
         [AddToLog]
         public ChannelControlModel GetChannelControl()
         {
-            return (ChannelControlModel)ChannelControlModel;
+            return ChannelControlModel;
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace Vision
         [AddToLog]
         public ChannelControlModel.chmode GetChannelMode()
         {
-            return chmode1;
+            return currentMode;
         }
 
         /// <summary>
@@ -499,9 +499,9 @@ namespace Vision
         [AddToLog]
         public void ChangeMode(ChannelControlModel.chmode chmode)
         {
-            // chmode1 is stored before the UI changes so that GetChannelMode reflects the new mode
+            // currentMode is stored before the UI changes so that GetChannelMode reflects the new mode
             // even if a mode-changed handler reads it.
-            chmode1 = chmode;
+            currentMode = chmode;
             if (chmode == ChannelControlModel.chmode.Gen) // If AWG Mode Selected
             {
                 // Generator mode hides the capture tools and accepts dropped waveforms. Analyzer
