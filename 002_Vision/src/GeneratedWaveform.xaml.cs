@@ -757,7 +757,7 @@ namespace Vision
                 }
 
                 var enabledtxboolarr = new[] { true, true, true, true };
-                bool bianryresult = true, dataratematch = true;
+                bool osrmatch = true, dataratematch = true;
 
                 ML_AWG_Manager.ConfigurationSettings deviceConfiguration = new ML_AWG_Manager.ConfigurationSettings();
                 // The configuration is read fresh on every send, so the comparison uses the
@@ -799,12 +799,12 @@ namespace Vision
                     }
                     // The oversampling comparison runs even when the waveform's rate is zero.
                     if (waveformdata[0].OSR != deviceOversampling)
-                        bianryresult = false;
+                        osrmatch = false;
                 }
 
                 // Any answer but Yes to these questions stops the send below.
                 MessageBoxResult answer = MessageBoxResult.Yes;
-                if (dataratematch == false && bianryresult == false)
+                if (dataratematch == false && osrmatch == false)
                 {
                     string content = "Generated waveform Linerate and oversamling differs from device. Do you want to proceed? ";
                     answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
@@ -816,7 +816,7 @@ namespace Vision
                     answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                     Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
                 }
-                else if (bianryresult == false)
+                else if (osrmatch == false)
                 {
                     string content = "Generated waveform oversampling differs from device. Do you want to proceed?";
                     answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
@@ -830,7 +830,7 @@ namespace Vision
                 {
                     MainController.Tx[i].TxContent0.SetWaveform(waveformInfo);
                     MainController.Tx[i].TxContent0.btn_preview.ToolTip = ("WaveformGenerator");
-                    MainController.Tx[i].awg_sendData(waveformInfo, (ushort)i);
+                    MainController.Tx[i].awg_sendData(waveformInfo, i);
                 }
             }
             catch (Exception ex)
@@ -862,11 +862,11 @@ namespace Vision
 
             int channel = 0;
 
-            var contenttype = (sender as MenuItem).Header as string;
+            var header = (sender as MenuItem).Header as string;
 
             // The channel index is taken from the menu Header text, so these strings must match
             // the XAML headers exactly. An unmatched header leaves the channel at 0.
-            switch (contenttype)
+            switch (header)
             {
                 case "Channel 1":
                     channel = 0;
@@ -885,7 +885,7 @@ namespace Vision
 
 
             var enabledtxboolarr = new[] { true, true, true, true };
-                bool bianryresult = true, dataratematch = true;
+                bool osrmatch = true, dataratematch = true;
 
                 ML_AWG_Manager.ConfigurationSettings deviceConfiguration = new ML_AWG_Manager.ConfigurationSettings();
                 DeviceManager.GetManager().GetConfiguration(ref deviceConfiguration);
@@ -915,11 +915,11 @@ namespace Vision
                         dataratematch = false;
                 }
                 if (waveformdata[0].OSR != deviceOversampling)
-                    bianryresult = false;
+                    osrmatch = false;
 
 
             MessageBoxResult answer = MessageBoxResult.Yes;
-            if (dataratematch == false && bianryresult == false)
+            if (dataratematch == false && osrmatch == false)
             {
                 string content = "Generated waveform Linerate and oversamling differs from device. Do you want to proceed? ";
                 answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
@@ -931,7 +931,7 @@ namespace Vision
                 answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
                 Logger.Exception("<" + this.GetType().Name + "::" + MethodBase.GetCurrentMethod().Name + "> Connection Failure");
             }
-            else if (bianryresult == false)
+            else if (osrmatch == false)
             {
                 string content = "Generated waveform oversampling differs from device. Do you want to proceed?";
                 answer = MLMsgBox.Show("Data error", content, MessageBoxType.YesNo);
