@@ -696,7 +696,7 @@ namespace Vision
         {
             try
             {
-                var dataStr = new List<short>();
+                var samples = new List<short>();
                 var line = "";
                 // Each line must parse as a 16-bit integer, e.g. "-32768" to "32767". A blank,
                 // decimal or out-of-range line throws; the catch below logs it and passes it on,
@@ -704,9 +704,9 @@ namespace Vision
                 for (int i = index; i < data.Length; i++)
                 {
                     line = data[i];
-                    dataStr.Add(Convert.ToInt16(line));
+                    samples.Add(Convert.ToInt16(line));
                 }
-                waveform.data = dataStr.ToArray();
+                waveform.data = samples.ToArray();
                 // The length is stored explicitly as uint alongside the array and is always set
                 // from the parsed samples, never from the file.
                 waveform.dataLength = (uint)waveform.data.Length;
@@ -785,7 +785,7 @@ namespace Vision
             }
         }
 
-        private void hh(object se, EventArgs ev)
+        private void AddWaveformWindow_ContentRendered(object se, EventArgs ev)
         {
             MainController.AddWaveform.ChangeSelection();
         }
