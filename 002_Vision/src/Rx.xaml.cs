@@ -20,7 +20,7 @@ namespace Vision
     {
         public DocumentContainer DC2 = new DocumentContainer();
         int count = 1;
-        ChannelControl tabItemExt = new ChannelControl();
+        ChannelControl channelControl = new ChannelControl();
         MLPopup ch1 = new MLPopup();
         MLPopup ch2 = new MLPopup();
         MLPopup ch3 = new MLPopup();
@@ -76,7 +76,7 @@ namespace Vision
         {
             // The container is set to the main window here, but MLButton_OnClick resets it to the
             // window hosting this control before each popup is shown.
-            MLPopupManager.getManager().SetContainer((IMLPopupContainer)(Application.Current.MainWindow as MainWindow));
+            MLPopupManager.getManager().SetContainer(Application.Current.MainWindow as MainWindow);
             // Each popup wraps the ChannelSettings resource of the same number, so popup chN
             // always edits channel N.
             ch1 = new MLPopup()
