@@ -17,7 +17,7 @@ namespace Vision
     public partial class App : Application
     {
         private const int min_spl_time = 6000;
-        public static string LoggerDirectory = "";
+        public static string LogFilePath = "";
 
         [AddToLog()]
         protected override void OnStartup(StartupEventArgs e)
@@ -25,20 +25,18 @@ namespace Vision
             // The lookup matches the method by name string and exact parameter types, so renaming
             // this method or changing its signature makes GetMethod return null and startup fails
             // before any window opens.
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("OnStartup", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(StartupEventArgs) }, null);
+            MethodBase method = typeof(App).GetMethod("OnStartup", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(StartupEventArgs) }, null);
             // Last() throws InvalidOperationException if the AddToLog attribute is removed from
             // the method, because GetCustomAttributes then returns an empty array.
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
-            __pws_aspect.Init(this, method_info, new object[] { e });
-            __pws_aspect.OnEntry();
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
+            aspect.Init(this, method, new object[] { e });
+            aspect.OnEntry();
             try
             {
-                App app = this;
                 try
                 {
                     base.OnStartup(e);
-                    SplashScreenn splashScreen;
-                    splashScreen = new SplashScreenn();
+                    SplashScreenn splashScreen = new SplashScreenn();
                     this.MainWindow = splashScreen;
                     splashScreen.ChangeBusyState(true);
                     splashScreen.Show();
@@ -50,16 +48,15 @@ namespace Vision
                         System.Threading.Thread.Sleep(min_spl_time-3000);
                         // WPF windows must be created on the dispatcher thread, so construction is
                         // marshalled back with Invoke.
-                        app.Dispatcher.Invoke(delegate
+                        this.Dispatcher.Invoke(delegate
                         {
                             Mouse.OverrideCursor = Cursors.Wait;
-                            MainWindow mainWindow;
-                            mainWindow = new MainWindow();
+                            MainWindow mainWindow = new MainWindow();
                             splashScreen.ChangeBusyState(false);
                             // The main window is shown before the splash closes, so at least one
                             // window is always open. Under the default OnLastWindowClose shutdown
                             // mode, closing the splash first would end the application.
-                            app.MainWindow = mainWindow;
+                            this.MainWindow = mainWindow;
                             mainWindow.Show();
                             splashScreen.Close();
                             Mouse.OverrideCursor = null;
@@ -76,16 +73,16 @@ namespace Vision
             {
                     // OnExit runs only on normal completion. On failure, OnException runs and
                     // throw rethrows with the original stack.
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
@@ -114,8 +111,7 @@ namespace Vision
                         Directory.CreateDirectory(logDir);
 
 
-                    // Despite its name, this holds the full path of the log file, not a directory.
-                    LoggerDirectory = logDir + @"Exceptions" + ".Log";
+                    LogFilePath = logDir + @"Exceptions" + ".Log";
 
 
                 }
@@ -138,11 +134,11 @@ namespace Vision
         [AddToLog()]
         public static void ExceptionLog(string className, string functionName, Exception e)
         {
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("ExceptionLog", new Type[] { typeof(string), typeof(string), typeof(Exception) });
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
+            MethodBase method = typeof(App).GetMethod("ExceptionLog", new Type[] { typeof(string), typeof(string), typeof(Exception) });
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
             // Target is null because the method is static.
-            __pws_aspect.Init(null, method_info, new object[] { className, functionName, e });
-            __pws_aspect.OnEntry();
+            aspect.Init(null, method, new object[] { className, functionName, e });
+            aspect.OnEntry();
             try
             {
                 try
@@ -158,7 +154,7 @@ namespace Vision
                     log = log + "\n[Exception: " + e.ToString() + "]";
                     // AppendText creates the file if it is missing. The writer is disposed after
                     // each entry, so the file is not held open between writes.
-                    using (StreamWriter w = File.AppendText(LoggerDirectory))
+                    using (StreamWriter w = File.AppendText(LogFilePath))
                     {
                         w.WriteLine(log);
                     }
@@ -170,16 +166,16 @@ namespace Vision
                     Logger.Exception("<" + className + "::" + functionName + ">" + ex.Message);
                 }
             {
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
@@ -188,10 +184,10 @@ namespace Vision
         [AddToLog()]
         public static void LogError(string className, string functionName, Exception ex)
         {
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("LogError", new Type[] { typeof(string), typeof(string), typeof(Exception) });
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
-            __pws_aspect.Init(null, method_info, new object[] { className, functionName, ex });
-            __pws_aspect.OnEntry();
+            MethodBase method = typeof(App).GetMethod("LogError", new Type[] { typeof(string), typeof(string), typeof(Exception) });
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
+            aspect.Init(null, method, new object[] { className, functionName, ex });
+            aspect.OnEntry();
             try
             {
                 // Each error is recorded twice: once in the exceptions file and once through
@@ -199,16 +195,16 @@ namespace Vision
                 ExceptionLog(className, functionName, ex);
                 Logger.Exception("<" + className + "::" + functionName + ">" + ex.Message);
             {
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
@@ -217,10 +213,10 @@ namespace Vision
         [AddToLog()]
         void CurrentDomain_FirstChanceException(object sender, FirstChanceExceptionEventArgs e)
         {
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("CurrentDomain_FirstChanceException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(FirstChanceExceptionEventArgs) }, null);
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
-            __pws_aspect.Init(this, method_info, new object[] { sender, e });
-            __pws_aspect.OnEntry();
+            MethodBase method = typeof(App).GetMethod("CurrentDomain_FirstChanceException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(FirstChanceExceptionEventArgs) }, null);
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
+            aspect.Init(this, method, new object[] { sender, e });
+            aspect.OnEntry();
             try
             {
                 try
@@ -234,16 +230,16 @@ namespace Vision
                     LogError(this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex);
                 }
             {
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
@@ -252,10 +248,10 @@ namespace Vision
         [AddToLog()]
         void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("App_DispatcherUnhandledException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(DispatcherUnhandledExceptionEventArgs) }, null);
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
-            __pws_aspect.Init(this, method_info, new object[] { sender, e });
-            __pws_aspect.OnEntry();
+            MethodBase method = typeof(App).GetMethod("App_DispatcherUnhandledException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(DispatcherUnhandledExceptionEventArgs) }, null);
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
+            aspect.Init(this, method, new object[] { sender, e });
+            aspect.OnEntry();
             try
             {
                 try
@@ -263,7 +259,7 @@ namespace Vision
                     DateTime dt = DateTime.Now;
                     string log = "[" + dt.ToString("F") + "] [ID = 2]" + "    :    ";
                     log += e.Exception.Message;
-                    using (StreamWriter w = File.AppendText(LoggerDirectory))
+                    using (StreamWriter w = File.AppendText(LogFilePath))
                     {
                         w.WriteLine(log);
                     }
@@ -276,16 +272,16 @@ namespace Vision
                     LogError(this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex);
                 }
             {
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
@@ -294,10 +290,10 @@ namespace Vision
         [AddToLog()]
         void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("CurrentDomain_UnhandledException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(UnhandledExceptionEventArgs) }, null);
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
-            __pws_aspect.Init(this, method_info, new object[] { sender, e });
-            __pws_aspect.OnEntry();
+            MethodBase method = typeof(App).GetMethod("CurrentDomain_UnhandledException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(UnhandledExceptionEventArgs) }, null);
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
+            aspect.Init(this, method, new object[] { sender, e });
+            aspect.OnEntry();
             try
             {
                 try
@@ -307,7 +303,7 @@ namespace Vision
                     // ExceptionObject is typed as object and need not be an Exception, so ToString
                     // is used rather than Message.
                     log += e.ExceptionObject.ToString();
-                    using (StreamWriter w = File.AppendText(LoggerDirectory))
+                    using (StreamWriter w = File.AppendText(LogFilePath))
                     {
                         w.WriteLine(log);
                     }
@@ -318,7 +314,7 @@ namespace Vision
                         DateTime dt2 = DateTime.Now;
                         string log2 = "[" + dt2.ToString("F") + "] [ID = 3]" + "    :    ";
                         log2 += "Application is about to close!";
-                        using (StreamWriter w = File.AppendText(LoggerDirectory))
+                        using (StreamWriter w = File.AppendText(LogFilePath))
                         {
                             w.WriteLine(log2);
                         }
@@ -329,16 +325,16 @@ namespace Vision
                     LogError(this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex);
                 }
             {
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
@@ -347,10 +343,10 @@ namespace Vision
         [AddToLog()]
         void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("TaskScheduler_UnobservedTaskException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(UnobservedTaskExceptionEventArgs) }, null);
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
-            __pws_aspect.Init(this, method_info, new object[] { sender, e });
-            __pws_aspect.OnEntry();
+            MethodBase method = typeof(App).GetMethod("TaskScheduler_UnobservedTaskException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(UnobservedTaskExceptionEventArgs) }, null);
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
+            aspect.Init(this, method, new object[] { sender, e });
+            aspect.OnEntry();
             try
             {
                 try
@@ -358,7 +354,7 @@ namespace Vision
                     DateTime dt = DateTime.Now;
                     string log = "[" + dt.ToString("F") + "] [ID = 4]" + "    :    ";
                     log += e.Exception.Message;
-                    using (StreamWriter w = File.AppendText(LoggerDirectory))
+                    using (StreamWriter w = File.AppendText(LogFilePath))
                     {
                         w.WriteLine(log);
                     }
@@ -372,16 +368,16 @@ namespace Vision
                     LogError(this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex);
                 }
             {
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
@@ -390,10 +386,10 @@ namespace Vision
         [AddToLog()]
         void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            MethodBase method_info = (MethodBase)typeof(App).GetMethod("OnDispatcherUnhandledException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(DispatcherUnhandledExceptionEventArgs) }, null);
-            AddToLogAttribute __pws_aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method_info, typeof(AddToLogAttribute)).Last();
-            __pws_aspect.Init(this, method_info, new object[] { sender, e });
-            __pws_aspect.OnEntry();
+            MethodBase method = typeof(App).GetMethod("OnDispatcherUnhandledException", BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { typeof(object), typeof(DispatcherUnhandledExceptionEventArgs) }, null);
+            AddToLogAttribute aspect = (AddToLogAttribute)System.Attribute.GetCustomAttributes(method, typeof(AddToLogAttribute)).Last();
+            aspect.Init(this, method, new object[] { sender, e });
+            aspect.OnEntry();
             try
             {
                 try
@@ -408,16 +404,16 @@ namespace Vision
                     LogError(this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex);
                 }
             {
-                    __pws_aspect.OnExit();
+                    aspect.OnExit();
                     {
                         return;
                     }
                 }
             }
-            catch (Exception exce)
+            catch (Exception exception)
             {
             {
-                    __pws_aspect.OnException(exce);
+                    aspect.OnException(exception);
                     throw;
                 }
             }
