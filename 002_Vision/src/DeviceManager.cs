@@ -72,11 +72,11 @@ namespace Vision
 				// Throws KeyNotFoundException if the IP was never added with AddDevice. The
 				// connection state is written inside the task, before the busy state is cleared.
 				status = Devices[IP].Connect(IP);
-				ConnectionStatus[IP] = status == 0;
+				ConnectionStatus[IP] = status == AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS;
 			});
 			MainController.GetManager().EnterBusyState(false, "");
 
-			if (status != 0)
+			if (status != AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS)
 			{
 				MLMsgBox.Show("Connection", "Failed to connect to device with IP : " + IP, MessageBoxType.Failed);
 				Logger.Exception("<" + GetType().Name + "::Connect> Failed to connect to device with IP : " + IP + " : " + status);
@@ -86,7 +86,7 @@ namespace Vision
 				Logger.Info("<" + GetType().Name + "::Connect> Connected to device with IP : " + IP + " : " + status);
 			}
 
-			return status == 0;
+			return status == AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS;
 		}
 
 		[AddToLog]
@@ -109,7 +109,7 @@ namespace Vision
 				status = Devices[IP].GetInfo(ref info);
 				MainController.GetManager().EnterBusyState(false, "");
 
-				if (status != 0)
+				if (status != AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS)
 				{
 					Logger.Exception("<" + GetType().Name + "::GetBoardInfo> Failed to get board info : " + status);
 				}
@@ -120,9 +120,9 @@ namespace Vision
 
 				// Only this overload stores the result, and only when GetInfo succeeds.
 				// SetLinerate and GetClockout rely on this cached value.
-				if (status == 0)
+				if (status == AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS)
 					boardInfo = info;
-				return status == 0;
+				return status == AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS;
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace Vision
 				status = Devices[IP].SetNetworkConfiguration(ref config);
 				MainController.GetManager().EnterBusyState(false, "");
 
-				if (status != 0)
+				if (status != AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS)
 				{
 					Logger.Exception("<" + GetType().Name + "::SetEthernetSettings> Failed to Set Ethernet Settings : " + status);
 				}
@@ -149,7 +149,7 @@ namespace Vision
 					Logger.Info("<" + GetType().Name + "::SetEthernetSettings> Ethernet Settings Set successfully : " + status);
 				}
 
-				return status == 0;
+				return status == AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS;
 			}
 		}
 
@@ -180,11 +180,11 @@ namespace Vision
 		}
 
 		[AddToLog]
-		public void SetConnectionStatus(string active, bool status)
+		public void SetConnectionStatus(string IP, bool status)
 		{
 			// The indexer setter adds the key if it is missing, so this can create a status entry
 			// for an IP that has no entry in Devices.
-			ConnectionStatus[active] = status;
+			ConnectionStatus[IP] = status;
 		}
 
 		[AddToLog]
@@ -340,7 +340,7 @@ namespace Vision
 		}
 
 		[AddToLog]
-		public async Task<bool> SetFilterAmplitude(int channel, int skew)
+		public async Task<bool> SetFilterAmplitude(int channel, int amplitude)
 		{
 			if (ActiveDevice == "" || !GetConnectionStatus())
 			{
@@ -352,7 +352,7 @@ namespace Vision
 			AWGMGR_STATUS status = AWGMGR_STATUS.AWGMGR_STATUS_INVALID_HANDLE;
 			MainController.GetManager().MonitorTab.Flag = false;
 			await Task.Run(() => {
-				status = Devices[ActiveDevice].SetFilterAmplitude(channel, skew );
+				status = Devices[ActiveDevice].SetFilterAmplitude(channel, amplitude );
 			});
 
 			if (status != AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS)
@@ -553,7 +553,7 @@ namespace Vision
 		}
 
 		[AddToLog]
-		public async Task<bool> SetLaneSkew(int channel, double amplitudePercentage, bool applyConfig = true)
+		public async Task<bool> SetLaneSkew(int channel, double skew, bool applyConfig = true)
 		{
 			if (ActiveDevice == "" || !GetConnectionStatus())
 			{
@@ -565,7 +565,7 @@ namespace Vision
 			AWGMGR_STATUS status = AWGMGR_STATUS.AWGMGR_STATUS_INVALID_HANDLE;
 			MainController.GetManager().MonitorTab.Flag = false;
 			await Task.Run(() => {
-				status = Devices[ActiveDevice].SetLaneSkew(channel, amplitudePercentage, applyConfig);
+				status = Devices[ActiveDevice].SetLaneSkew(channel, skew, applyConfig);
 			});
 
 			if (status != AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS)
@@ -645,7 +645,7 @@ namespace Vision
 
 			// Waits for the board to finish applying the channel change before the busy state is
 			// cleared. Its own result is ignored, so the return value reflects EnableChannel only.
-			await DeviceManager.GetManager().WaitForConfiguration(); ;
+			await DeviceManager.GetManager().WaitForConfiguration();
 
 			if (status != AWGMGR_STATUS.AWGMGR_STATUS_SUCCESS)
 			{
