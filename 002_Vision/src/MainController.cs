@@ -248,26 +248,26 @@ namespace Vision
         [AddToLog]
         public int GetOtherChannel(int index)
         {
-            int tempind;
+            int otherChannel;
             switch (index)
             {
                 case 0:
-                    tempind = 2;
+                    otherChannel = 2;
                     break;
                 case 1:
-                    tempind = 3;
+                    otherChannel = 3;
                     break;
                 case 2:
-                    tempind = 0;
+                    otherChannel = 0;
                     break;
                 case 3:
-                    tempind = 1;
+                    otherChannel = 1;
                     break;
                 default:
-                    tempind = 1;
+                    otherChannel = 1;
                     break;
             }
-            return tempind;
+            return otherChannel;
         }
 
         [AddToLog]
