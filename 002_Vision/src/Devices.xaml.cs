@@ -46,7 +46,7 @@ namespace Vision
                     // checked for duplicates in Contains(name).
                     device.DeviceName += " [ Active ]";
                     DeviceManager.GetManager().SetActiveDevice(device.IP);
-                    UpdateFlag();
+                    UpdateMonitorStatus();
                     MainController.GetManager().DeviceProperies.ShowPropertyin(device.PropertiesIn);
                     MainController.GetManager().DeviceProperies.ShowPropertyout(device.PropertiesOut);
                 }
@@ -97,28 +97,28 @@ namespace Vision
         {
             try
             {
-                DeviceModel tag;
+                DeviceModel device;
 
                 // Called from the menu with a MenuItem sender, or directly from Delete_Click with
                 // the DeviceModel itself as sender.
                 if (sender is MenuItem)
                 {
-                    tag = ((sender as MenuItem).DataContext as TreeViewItemContextMenuInfo).Node.Content as DeviceModel;
+                    device = ((sender as MenuItem).DataContext as TreeViewItemContextMenuInfo).Node.Content as DeviceModel;
                 }
                 else
                 {
-                    tag = sender as DeviceModel;
+                    device = sender as DeviceModel;
                 }
 
                 // Other devices are deactivated before this one is marked, so at most one device
                 // carries IsActive.
                 devices.DeactivateAll();
-                tag.IsActive = true;
-                tag.DeviceName += " [ Active ]";
-                DeviceManager.GetManager().SetActiveDevice(tag.IP);
-                UpdateFlag();
-                MainController.GetManager().DeviceProperies.ShowPropertyin(tag.PropertiesIn);
-                MainController.GetManager().DeviceProperies.ShowPropertyout(tag.PropertiesOut);
+                device.IsActive = true;
+                device.DeviceName += " [ Active ]";
+                DeviceManager.GetManager().SetActiveDevice(device.IP);
+                UpdateMonitorStatus();
+                MainController.GetManager().DeviceProperies.ShowPropertyin(device.PropertiesIn);
+                MainController.GetManager().DeviceProperies.ShowPropertyout(device.PropertiesOut);
             }
             catch (Exception ex)
             {
@@ -148,14 +148,14 @@ namespace Vision
             // Throws if no active device is connected, since Disconnect dereferences the device;
             // the exception is not caught here.
             Disconnect(devices.GetConnectedActiveDevice());
-            UpdateFlag();
+            UpdateMonitorStatus();
         }
         [AddToLog]
         public void Disconnect(DeviceModel device)
         {
 
             DeviceManager.Disconnect(device.IP);
-            ((DeviceModel)device).ConnectionStatus = false;
+            device.ConnectionStatus = false;
 
             // After disconnecting, all four channel panels are reset to fixed defaults: disabled,
             // scale and amplitude 80, no mode, NRZ, zero taps, zero skew.
@@ -183,11 +183,8 @@ namespace Vision
                 }
                 else
                 {
-                    // The device reference is captured before the await so the result is written
-                    // to the same model once the connection attempt completes.
-                    var fDevice = device;
                     var result = await DeviceManager.Connect(device.IP);
-                    fDevice.ConnectionStatus = result;
+                    device.ConnectionStatus = result;
                     if (device.ConnectionStatus)
                     {
                         // Board info is read only after a successful connection, since it comes
@@ -224,7 +221,7 @@ namespace Vision
                         MainController.DeviceProperies.SetConfig(setting.DAClineRate, setting.oversampling);
                     }
                 }
-                UpdateFlag();
+                UpdateMonitorStatus();
                 device = null;
             }
             catch (Exception ex)
@@ -245,7 +242,7 @@ namespace Vision
             try
             {
                 DeviceManager.Disconnect(IP);
-                UpdateFlag();
+                UpdateMonitorStatus();
             }
             catch (Exception ex)
             {
@@ -258,10 +255,10 @@ namespace Vision
             try
             {
                 DeviceModel device = ((sender as MenuItem).DataContext as TreeViewItemContextMenuInfo).Node.Content as DeviceModel;
-                var msgbox = "Are you sure you want to delete this device?";
+                var msg = "Are you sure you want to delete this device?";
 
                 // Any answer other than No continues with the deletion.
-                if (MLMsgBox.Show("Delete Device", msgbox, MessageBoxButton.YesNo, ML.MessageBoxImage.Question) == MessageBoxResult.No)
+                if (MLMsgBox.Show("Delete Device", msg, MessageBoxButton.YesNo, ML.MessageBoxImage.Question) == MessageBoxResult.No)
                     return;
 
                 // A connected device is disconnected before it is removed from the manager and
@@ -274,12 +271,12 @@ namespace Vision
 
                 devices.RemoveNode(device);
 
-                UpdateFlag();
+                UpdateMonitorStatus();
                 // IsActive is read after the node is removed; if the deleted device was active,
                 // the first remaining device is activated so one stays active.
                 if (device.IsActive)
                 {
-                    var node = (DeviceModel)devices.GetFirstNode();
+                    var node = devices.GetFirstNode();
                     if (node != null)
                     {
                         // The DeviceModel is passed as sender, which Activate_Click handles in its
@@ -320,7 +317,7 @@ namespace Vision
         }
 
         [AddToLog]
-        public void UpdateFlag()
+        public void UpdateMonitorStatus()
         {
             // Monitoring availability is recomputed from the device list after every connect,
             // disconnect or delete.
