@@ -65,32 +65,32 @@ namespace Vision
             try
             {
                 devicesin = DevicesIn as DevicePropertieIn;
-                CustomEditor customEditor = new CustomEditor();
-                customEditor.Editor = new DoubleUpDownEditor((DevicesIn as DevicePropertieIn).Linerate, DevicesIn as DevicePropertieIn, "Linerate", 25, 64, 9);
-                (customEditor.Editor as DoubleUpDownEditor).ValueChnaged += ValueChanged;
+                CustomEditor linerateEditor = new CustomEditor();
+                linerateEditor.Editor = new DoubleUpDownEditor((DevicesIn as DevicePropertieIn).Linerate, DevicesIn as DevicePropertieIn, "Linerate", 25, 64, 9);
+                (linerateEditor.Editor as DoubleUpDownEditor).ValueChanged += ValueChanged;
                 // The property name must match the DevicePropertieIn member exactly, or the editor
                 // is not applied to it.
-                customEditor.Properties.Add("Linerate");
+                linerateEditor.Properties.Add("Linerate");
                 // Both grids bind to this shared collection. Each call appends new editors, and
                 // nothing here removes the earlier ones.
-                MainController.GetManager().CustomEditorsCollection.Add(customEditor);
-                CustomEditor customEditor2 = new CustomEditor();
-                customEditor2.Editor = new DoubleUpDownEditor((DevicesIn as DevicePropertieIn).sigLinerate, DevicesIn as DevicePropertieIn, "sigLinerate", 1, 1e19, 9);
-                (customEditor2.Editor as DoubleUpDownEditor).ValueChnaged += ValueChanged;
-                customEditor2.Properties.Add("sigLinerate");
-                MainController.GetManager().CustomEditorsCollection.Add(customEditor2);
-                CustomEditor customEditor3 = new CustomEditor();
-                customEditor3.Editor = new IntUpDownEditor((DevicesIn as DevicePropertieIn).NbSamples, DevicesIn as DevicePropertieIn, "NbSamples", 1, 122640.000000);
-                (customEditor3.Editor as IntUpDownEditor).ValueChnaged += ValueChanged;
-                customEditor3.Properties.Add("NbSamples");
-                MainController.GetManager().CustomEditorsCollection.Add(customEditor3);
-                CustomEditor customEditor4 = new CustomEditor();
+                MainController.GetManager().CustomEditorsCollection.Add(linerateEditor);
+                CustomEditor sigLinerateEditor = new CustomEditor();
+                sigLinerateEditor.Editor = new DoubleUpDownEditor((DevicesIn as DevicePropertieIn).sigLinerate, DevicesIn as DevicePropertieIn, "sigLinerate", 1, 1e19, 9);
+                (sigLinerateEditor.Editor as DoubleUpDownEditor).ValueChanged += ValueChanged;
+                sigLinerateEditor.Properties.Add("sigLinerate");
+                MainController.GetManager().CustomEditorsCollection.Add(sigLinerateEditor);
+                CustomEditor nbSamplesEditor = new CustomEditor();
+                nbSamplesEditor.Editor = new IntUpDownEditor((DevicesIn as DevicePropertieIn).NbSamples, DevicesIn as DevicePropertieIn, "NbSamples", 1, 122640.0);
+                (nbSamplesEditor.Editor as IntUpDownEditor).ValueChanged += ValueChanged;
+                nbSamplesEditor.Properties.Add("NbSamples");
+                MainController.GetManager().CustomEditorsCollection.Add(nbSamplesEditor);
+                CustomEditor patternLengthEditor = new CustomEditor();
                 // The upper bound is NbSamples as it stands when the editor is built. A later
                 // NbSamples change does not move this bound.
-                customEditor4.Editor = new IntUpDownEditor((DevicesIn as DevicePropertieIn).Patternlength, DevicesIn as DevicePropertieIn, "Patternlength", 1, (DevicesIn as DevicePropertieIn).NbSamples);
-                (customEditor4.Editor as IntUpDownEditor).ValueChnaged += ValueChanged;
-                customEditor4.Properties.Add("Patternlength");
-                MainController.GetManager().CustomEditorsCollection.Add(customEditor4);
+                patternLengthEditor.Editor = new IntUpDownEditor((DevicesIn as DevicePropertieIn).Patternlength, DevicesIn as DevicePropertieIn, "Patternlength", 1, (DevicesIn as DevicePropertieIn).NbSamples);
+                (patternLengthEditor.Editor as IntUpDownEditor).ValueChanged += ValueChanged;
+                patternLengthEditor.Properties.Add("Patternlength");
+                MainController.GetManager().CustomEditorsCollection.Add(patternLengthEditor);
                 propertiesin.SelectedObject = devicesin;
                 propertiesin.EnableGrouping = true;
                 btn_initialize.Visibility = Visibility.Visible;
@@ -107,7 +107,7 @@ namespace Vision
             {
                 devicesout = DevicesOut as DevicePropertieOut;
                 CustomEditor customEditor = new CustomEditor();
-                customEditor.Editor = new DoubleUpDownEditor((DevicesOut as DevicePropertieOut).ClockOut, DevicesOut as DevicePropertieOut, "ClockOut", 1, 10000000000000000000.0, 6);
+                customEditor.Editor = new DoubleUpDownEditor((DevicesOut as DevicePropertieOut).ClockOut, DevicesOut as DevicePropertieOut, "ClockOut", 1, 1e19, 6);
                 customEditor.Properties.Add("ClockOut");
                 MainController.GetManager().CustomEditorsCollection.Add(customEditor);
                 propertiesout.SelectedObject = devicesout;
@@ -130,11 +130,11 @@ namespace Vision
         [AddToLog]
         public void ValueChanged(DevicePropertieIn device)
         {
-            Nullable<double> value;
-            ML_AWG_Manager.AWGMGR_OSR opm;
+            Nullable<double> linerate;
+            ML_AWG_Manager.AWGMGR_OSR osr;
             ML_AWG_Manager.AWGMGR_WVFRMMODE wfMode;
-            int valueOrDefault;
-            int valueOrDefault2;
+            int nbSamples;
+            int patternLength;
             try
             {
                 // The editor's object replaces the current input object, so the getters below read
@@ -142,19 +142,19 @@ namespace Vision
                 devicesin = device;
                 if (devicesin != null)
                 {
-                    value = devicesin.Linerate;
-                    opm = devicesin.osr;
+                    linerate = devicesin.Linerate;
+                    osr = devicesin.osr;
                     wfMode = device.mode;
-                    valueOrDefault = devicesin.NbSamples;
-                    valueOrDefault2 = devicesin.Patternlength;
+                    nbSamples = devicesin.NbSamples;
+                    patternLength = devicesin.Patternlength;
                     // The (double) cast throws if Linerate is null, and the catch logs it. For
                     // example, if Convert returns 2, a line rate of 32 gives a sampling frequency
                     // of 64.
-                    devicesout.Samplingfreq = (double)(value * MainController.GetManager().OSRToDoubleObj.Convert(opm));
-                    devicesout.Bauderate = (double)value;
-                    setClockOut(DeviceManager.GetManager().GetClockout((double)value, opm));
+                    devicesout.Samplingfreq = (double)(linerate * MainController.GetManager().OSRToDoubleObj.Convert(osr));
+                    devicesout.Bauderate = (double)linerate;
+                    setClockOut(DeviceManager.GetManager().GetClockout((double)linerate, osr));
                     propertiesout.RefreshPropertygrid();
-                    MainController.GetManager().AddWaveform.SetSettings((double)value, opm,wfMode);
+                    MainController.GetManager().AddWaveform.SetSettings((double)linerate, osr,wfMode);
                 }
             }
             catch (Exception ex)
@@ -175,10 +175,10 @@ namespace Vision
             devicesin = propertiesin.SelectedObject as DevicePropertieIn;
             if (devicesin != null)
             {
-                Nullable<double> value = devicesin.Linerate;
-                ML_AWG_Manager.AWGMGR_OSR opm = devicesin.osr;
-                devicesout.Samplingfreq = (double)(value * MainController.GetManager().OSRToDoubleObj.Convert(opm));
-                setClockOut(DeviceManager.GetManager().GetClockout((double)value, opm));
+                Nullable<double> linerate = devicesin.Linerate;
+                ML_AWG_Manager.AWGMGR_OSR osr = devicesin.osr;
+                devicesout.Samplingfreq = (double)(linerate * MainController.GetManager().OSRToDoubleObj.Convert(osr));
+                setClockOut(DeviceManager.GetManager().GetClockout((double)linerate, osr));
                 propertiesout.RefreshPropertygrid();
             }
         }
@@ -187,7 +187,7 @@ namespace Vision
         [AddToLog]
         public Devices GetProperty()
         {
-            return (Devices)d;
+            return d;
         }
         [AddToLog]
         public void ClearProperties()
@@ -224,7 +224,7 @@ namespace Vision
         [AddToLog]
         public Nullable<int> GetNbofSamples()
         {
-            return devicesin == null ? 1 : (int?)devicesin.NbSamples;
+            return devicesin == null ? 1 : devicesin.NbSamples;
         }
         [AddToLog]
         public Nullable<double> GetSigLinerate()
@@ -234,7 +234,7 @@ namespace Vision
         [AddToLog]
         public Nullable<int> GetPaternLength()
         {
-            return devicesin == null ? 1 : (int?)devicesin.Patternlength;
+            return devicesin == null ? 1 : devicesin.Patternlength;
         }
 
         [AddToLog]
@@ -246,8 +246,8 @@ namespace Vision
             devicesin.osr = osr;
             // tapsMode follows the OSR on every path that changes the OSR.
             devicesout.tapsMode = osr;
-            setClockOut(DeviceManager.GetManager().GetClockout((double)linerate, osr));
-            devicesout.Samplingfreq = (double)(linerate * MainController.GetManager().OSRToDoubleObj.Convert(osr));
+            setClockOut(DeviceManager.GetManager().GetClockout(linerate, osr));
+            devicesout.Samplingfreq = linerate * MainController.GetManager().OSRToDoubleObj.Convert(osr);
             devicesout.Bauderate = linerate;
             propertiesin.RefreshPropertygrid();
             propertiesout.RefreshPropertygrid();
@@ -267,33 +267,33 @@ namespace Vision
                 devicesin = (sender as PropertyGrid).SelectedObject as DevicePropertieIn;
                 if (devicesin != null)
                 {
-                    Nullable<double> value = devicesin.Linerate;
-                    ML_AWG_Manager.AWGMGR_OSR opm = devicesin.osr;                    
+                    Nullable<double> linerate = devicesin.Linerate;
+                    ML_AWG_Manager.AWGMGR_OSR osr = devicesin.osr;                    
                     ML_AWG_Manager.AWGMGR_WVFRMMODE wfMode = devicesin.mode;
-                    string text = args.Property.DisplayName;
+                    string displayName = args.Property.DisplayName;
                     // Only a Linerate or OSR change pushes a new rate to the device. Any other
                     // property only recomputes the output values. The match is on the display
                     // name, so renaming a display name changes which edits reach the device.
-                    if (!(text == "Linerate"))
+                    if (!(displayName == "Linerate"))
                     {
-                        if (text == "OSR")
+                        if (displayName == "OSR")
                         {
-                            DeviceManager.GetManager().setRate((double)value, opm, wfMode);
+                            DeviceManager.GetManager().setRate((double)linerate, osr, wfMode);
                         }
                     }
                     else
                     {
-                        DeviceManager.GetManager().setRate((double)value, opm, wfMode);
+                        DeviceManager.GetManager().setRate((double)linerate, osr, wfMode);
                     }
 
-                    devicesout.tapsMode = opm;
-                    int valueOrDefault = devicesin.NbSamples;
-                    int valueOrDefault2 = devicesin.Patternlength;
-                    devicesout.Bauderate = (double)value;
-                    devicesout.Samplingfreq = (double)(value * MainController.GetManager().OSRToDoubleObj.Convert(opm));
-                    setClockOut(DeviceManager.GetManager().GetClockout((double)value, opm));
+                    devicesout.tapsMode = osr;
+                    int nbSamples = devicesin.NbSamples;
+                    int patternLength = devicesin.Patternlength;
+                    devicesout.Bauderate = (double)linerate;
+                    devicesout.Samplingfreq = (double)(linerate * MainController.GetManager().OSRToDoubleObj.Convert(osr));
+                    setClockOut(DeviceManager.GetManager().GetClockout((double)linerate, osr));
                     propertiesout.RefreshPropertygrid();
-                    MainController.GetManager().AddWaveform.SetSettings((double)value, opm, wfMode);
+                    MainController.GetManager().AddWaveform.SetSettings((double)linerate, osr, wfMode);
                 }
             }
             catch (Exception ex)

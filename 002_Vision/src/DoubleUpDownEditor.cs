@@ -21,13 +21,13 @@ namespace Vision
         private double? value;
         private DoubleTextBox box;
 
-        public event Action<DevicePropertieIn> ValueChnaged;
+        public event Action<DevicePropertieIn> ValueChanged;
 
-        public DoubleUpDownEditor(double? value, object obj, string property, double min, double max, int decimals)
+        public DoubleUpDownEditor(double? value, object obj, string propertyName, double min, double max, int decimals)
         {
             this.value = value;
             this.obj = obj;
-            this.property = obj.GetType().GetProperty(property);
+            this.property = obj.GetType().GetProperty(propertyName);
             this.min = min;
             this.max = max;
             this.decimals = decimals;
@@ -47,7 +47,7 @@ namespace Vision
             {
                 value = Math.Round(box.Value.Value, decimals);
                 property.SetValue(obj, value.Value);
-                ValueChnaged?.Invoke(obj as DevicePropertieIn);
+                ValueChanged?.Invoke(obj as DevicePropertieIn);
             }
             box = null;
         }

@@ -20,13 +20,13 @@ namespace Vision
         private int value;
         private DoubleTextBox box;
 
-        public event Action<DevicePropertieIn> ValueChnaged;
+        public event Action<DevicePropertieIn> ValueChanged;
 
-        public IntUpDownEditor(int value, object obj, string property, double min, double max)
+        public IntUpDownEditor(int value, object obj, string propertyName, double min, double max)
         {
             this.value = value;
             this.obj = obj;
-            this.property = obj.GetType().GetProperty(property);
+            this.property = obj.GetType().GetProperty(propertyName);
             this.min = min;
             this.max = max;
         }
@@ -45,7 +45,7 @@ namespace Vision
             {
                 value = (int)Math.Round(box.Value.Value);
                 property.SetValue(obj, value);
-                ValueChnaged?.Invoke(obj as DevicePropertieIn);
+                ValueChanged?.Invoke(obj as DevicePropertieIn);
             }
             box = null;
         }
