@@ -38,7 +38,7 @@ namespace Vision
         public DeviceModel GetFirstNode()
         {
             // Returns null on an empty list instead of throwing.
-            return (DeviceModel)(this._deviceCollection.Count == 0 ? null : this._deviceCollection[0]);
+            return this._deviceCollection.Count == 0 ? null : this._deviceCollection[0];
         }
 
         [AddToLog]
@@ -68,9 +68,8 @@ namespace Vision
         [AddToLog]
         public void ReplaceNode(DeviceModel device)
         {
-            var original = device;
-            int oldindex = DeviceCollection.IndexOf(DeviceCollection.Where(d => d.DeviceName == original.DeviceName || d.IP == original.IP || d.DeviceName == original.DeviceName + " [ Active ]").FirstOrDefault());
-            DeviceCollection[oldindex] = original;
+            int oldindex = DeviceCollection.IndexOf(DeviceCollection.Where(d => d.DeviceName == device.DeviceName || d.IP == device.IP || d.DeviceName == device.DeviceName + " [ Active ]").FirstOrDefault());
+            DeviceCollection[oldindex] = device;
         }
 
         /// <summary>
@@ -79,17 +78,14 @@ namespace Vision
         [AddToLog]
         public bool Contains(string name, string IP)
         {
-            var original = name;
-            var IPadd = IP;
-            var exists = DeviceCollection.Where(d => d.DeviceName == original || d.IP == IPadd || d.DeviceName == original + " [ Active ]").FirstOrDefault();
+            var exists = DeviceCollection.Where(d => d.DeviceName == name || d.IP == IP || d.DeviceName == name + " [ Active ]").FirstOrDefault();
             return exists != null;
         }
 
         [AddToLog]
         public bool Contains(string name)
         {
-            var original = name;
-            var exists = DeviceCollection.Where(d => d.DeviceName == original || d.DeviceName == original + " [ Active ]").FirstOrDefault();
+            var exists = DeviceCollection.Where(d => d.DeviceName == name || d.DeviceName == name + " [ Active ]").FirstOrDefault();
             return exists != null;
         }
 

@@ -35,9 +35,8 @@ namespace Vision
         [AddToLog]
         public void ReplaceNode(Waveform waveform)
         {
-            var original = waveform;
-            int oldindex = TreeViewCollection.IndexOf(TreeViewCollection.Where(w => w.WaveFormName == original.WaveFormName).FirstOrDefault());
-            TreeViewCollection[oldindex] = original;
+            int oldindex = TreeViewCollection.IndexOf(TreeViewCollection.Where(w => w.WaveFormName == waveform.WaveFormName).FirstOrDefault());
+            TreeViewCollection[oldindex] = waveform;
         }
 
         /// <summary>
@@ -46,8 +45,7 @@ namespace Vision
         [AddToLog]
         public bool Contains(string name)
         {
-            var original = name;
-            var exists = TreeViewCollection.Where(w => w.WaveFormName == original).FirstOrDefault();
+            var exists = TreeViewCollection.Where(w => w.WaveFormName == name).FirstOrDefault();
             return exists != null;
         }
     }
