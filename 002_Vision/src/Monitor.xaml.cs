@@ -28,27 +28,27 @@ namespace Vision
         /// Registered as "MonitorStatus". Both properties share one change callback, so every
         /// change of either starts a new TemperatureMonitor call, which ends the one before.
         /// </summary>
-        public static readonly DependencyProperty TemperatureMonitorProperty = DependencyProperty.Register
+        public static readonly DependencyProperty MonitorStatusProperty = DependencyProperty.Register
             ("MonitorStatus", typeof(bool), typeof(Monitor), new PropertyMetadata(false, OnDependencyChangeWrapper));
 
-        #region TemperatureMonitor
+        #region MonitorStatus
 
         public bool MonitorStatus
         {
-            get { return (bool)GetValue(TemperatureMonitorProperty); }
-            set { SetValue(TemperatureMonitorProperty, value); }
+            get { return (bool)GetValue(MonitorStatusProperty); }
+            set { SetValue(MonitorStatusProperty, value); }
         }
 
         #endregion
 
-        public static readonly DependencyProperty TemperatureFlagProperty = DependencyProperty.Register
+        public static readonly DependencyProperty FlagProperty = DependencyProperty.Register
            ("Flag", typeof(bool), typeof(Monitor), new PropertyMetadata(false, OnDependencyChangeWrapper));
 
         #region Flag
         public bool Flag
         {
-            get { return (bool)GetValue(TemperatureFlagProperty); }
-            set { SetValue(TemperatureFlagProperty, value); }
+            get { return (bool)GetValue(FlagProperty); }
+            set { SetValue(FlagProperty, value); }
         }
         #endregion
 
@@ -170,7 +170,7 @@ namespace Vision
                 if (status != false)
                 {
                     lbl_temp.Content = temperature.ToString() + "°C";
-                    lbl_linerate.Content = (rate.ToString()) ?? "";
+                    lbl_linerate.Content = rate.ToString();
                     connectionLost = false;
                 }
             }
