@@ -33,8 +33,7 @@ namespace Vision
             {
                 // The window is found from the parent element. If the window is not an
                 // MLChromelessWindow, the resulting null reference is caught and logged.
-                MLChromelessWindow LScreenWindow = Window.GetWindow(Parent) as MLChromelessWindow;
-                LScreenWindow.Close();
+                (Window.GetWindow(Parent) as MLChromelessWindow).Close();
             }
             catch (Exception e)
             {
@@ -42,10 +41,10 @@ namespace Vision
             }
         }
         [AddToLog]
-        public int setData(double[] xpattern, double[] yvalue)
+        public int setData(double[] xvalues, double[] yvalue)
         {
             string Message;
-            if (xpattern == null)
+            if (xvalues == null)
             {
                 Message = "No data available you should capture data first";
                 ML.MLMsgBox.Show("Connection Failure", Message, ML.MessageBoxType.Error);
@@ -54,7 +53,7 @@ namespace Vision
             }
             try
             {
-                xValues = xpattern;
+                xValues = xvalues;
                 yValue = yvalue;
             }
             catch (Exception e)
@@ -90,16 +89,15 @@ namespace Vision
                 double linerate = (double)ntb_lineratein.Value;
                 // The cast to int truncates any fractional pattern length, so 127.9 becomes 127.
                 // The period and the PATTERNLENGTH header both use the truncated value.
-                int PatternLenbth = (int)ntb_patternlegth.Value;
+                int PatternLength = (int)ntb_patternlegth.Value;
                
-                double[] xPattern;
-                xPattern = new double[Samples];
+                double[] xPattern = new double[Samples];
                 sfd.Filter = "ML-DSO Simulation Data (*.dsim,*.dso)|*.dsim;*.dso";
                 sfd.FileName = "ML-DSO-A-Pattern.dsim";
                 DeviceManager.GetManager().GetConfiguration(ref setting);
                 // The folding runs before the save dialog opens, so a folding failure means no
                 // dialog is shown.
-                CalculateXPattern(Samples, linerate, PatternLenbth, xValues, xPattern);
+                CalculateXPattern(Samples, linerate, PatternLength, xValues, xPattern);
 
                 if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
@@ -149,7 +147,7 @@ namespace Vision
                         sw.WriteLine(((double)Samples / 512).ToString(CultureInfo.InvariantCulture));
 
                         sw.WriteLine("[PATTERNLENGTH]");
-                        sw.WriteLine(PatternLenbth);
+                        sw.WriteLine(PatternLength);
 
 
                         sw.WriteLine("[WANDERFREQUENCY]");
