@@ -36,13 +36,13 @@ namespace Vision
 
 		#region 메소드
 		[AddToLog]
-		public void ShowProperty(object ChannelControl)
+		public void ShowProperty(object channelControlModel)
 		{
 			try
 			{
 				// Replacing the selected object rebuilds the property list; edits then raise
 				// properties_ValueChanged for the new object.
-				properties.SelectedObject = ChannelControl;
+				properties.SelectedObject = channelControlModel;
 			}
 			catch (Exception e)
 			{
@@ -70,10 +70,10 @@ namespace Vision
 		private void properties_ValueChanged(object sender, ValueChangedEventArgs args)
 		{
 			
-			PropertyGrid property = (sender as PropertyGrid);
+			PropertyGrid grid = (sender as PropertyGrid);
 			// Only a ChannelControlModel is acted on; any other selected object, or none, makes
 			// the edit a no-op here.
-			controlModel = (property.SelectedObject as ChannelControlModel);
+			controlModel = (grid.SelectedObject as ChannelControlModel);
 			if (controlModel != null)
 			{
 				// Channel is 1-based while ChannelView is 0-based, so channel 1 maps to

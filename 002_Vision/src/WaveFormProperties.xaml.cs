@@ -13,7 +13,7 @@ namespace Vision
         /// <summary>
         /// Holds the object last passed to ShowProperty, or null when it was not a Waveform.
         /// </summary>
-        private Waveform w;
+        private Waveform waveform;
 
         [AddToLog]
         public WaveFormProperties()
@@ -21,22 +21,22 @@ namespace Vision
             InitializeComponent();
 
             // Always null here, so the grid starts empty until ShowProperty is called.
-            propertyGrid1.SelectedObject = w;
+            propertyGrid1.SelectedObject = waveform;
         }
 
         /// <summary>
         /// Show the property in the grid.
         /// </summary>
         [AddToLog]
-        public void ShowProperty(object Waveform)
+        public void ShowProperty(object selectedObject)
         {
             try
             {
-                propertyGrid1.SelectedObject = Waveform;
+                propertyGrid1.SelectedObject = selectedObject;
                 propertyGrid1.EnableGrouping = true;
                 // The grid shows any object, but only a Waveform is kept for GetProperty; other
-                // types leave w null.
-                w = Waveform as Waveform;
+                // types leave waveform null.
+                waveform = selectedObject as Waveform;
             }
             catch (System.Exception err)
             {
@@ -53,7 +53,7 @@ namespace Vision
         {
             // Returns null before ShowProperty is called or when the shown object was not a
             // Waveform.
-            return w as Waveform;
+            return waveform;
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Vision
         {
             try
             {
-                // Clears only the grid; w keeps the last waveform, so GetProperty still returns
+                // Clears only the grid; waveform keeps the last waveform, so GetProperty still returns
                 // it.
                 this.propertyGrid1.SelectedObject = null;
             }
