@@ -98,8 +98,7 @@ namespace Vision
                 wave.samplingfreqin = wave.DAClineRateIn * converter.Convert(wave.OSR);
                 // Passed by ref, so Generate can replace wave; everything after this reads the
                 // returned instance.
-                var waveformGenRES = Generator.Generate(ref wave);
-                if (waveformGenRES != AWGMGR_STATUS.AWGMGR_OK)
+                if (Generator.Generate(ref wave) != AWGMGR_STATUS.AWGMGR_OK)
                 {
                     MLMsgBox.Show("Invalid Data");
                     Close();
@@ -165,7 +164,7 @@ namespace Vision
         {
             try
             {
-                ((Window)(Window.GetWindow(Parent) as MLChromelessWindow)).Close();
+                (Window.GetWindow(Parent) as MLChromelessWindow).Close();
             }
             catch (Exception exception)
             {

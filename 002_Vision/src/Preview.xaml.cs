@@ -46,8 +46,8 @@ namespace Vision
                     wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
                     wave.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                     wave.waveformMode = MainController.GetManager().WaveformSettingsViewModel.GetWFM;
-                    // Zero means success; any other result leaves an empty graph.
-                    if (Generator.Generate(ref wave) == 0)
+                    // NOERROR means success; any other result leaves an empty graph.
+                    if (Generator.Generate(ref wave) == ML_AWG_Manager.AWGMGR_STATUS.NOERROR)
                     {
                         var data = wave.data.Select(i => (double)i).ToArray();
                         var x = new double[data.Length];
