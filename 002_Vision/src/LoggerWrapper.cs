@@ -8,7 +8,7 @@ namespace Vision
     public class LoggerWrapper
     {
         // API từ logger.dll
-        [DllImport("lib\\logger.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "initLoggerPath")]
+        [DllImport(DLLPath, CallingConvention = CallingConvention.Cdecl, EntryPoint = "initLoggerPath")]
         private static extern IntPtr SetPath(string path);
         private const string DLLPath =  "lib\\logger.dll";
         public static void SetLoggerPath(string path)

@@ -9,10 +9,9 @@ namespace Vision
     public class NumericUnitViewModel : NotificationObject
     {
         /// <summary>
-        /// Bounds are parsed from strings at construction and can be replaced through the
-        /// properties.
+        /// Bounds can be replaced through the properties.
         /// </summary>
-        private double min = double.Parse("2805203");
+        private double min = 2805203;
         public double Min
         {
             get { return this.min; }
@@ -22,7 +21,7 @@ namespace Vision
                 this.RaisePropertyChanged("Min");
             }
         }
-        private double max = double.Parse("47127384180");
+        private double max = 47127384180;
         public double Max
         {
             get { return this.max; }

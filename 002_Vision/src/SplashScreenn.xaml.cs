@@ -16,9 +16,8 @@ namespace Vision
         {
             get
             {
-                System.Reflection.AssemblyName assembly = System.Reflection.Assembly.GetExecutingAssembly().GetName();
-                string result = assembly.Version.ToString().Remove(assembly.Version.ToString().Length - 2); //first 3 digits of version number
-                return result;
+                System.Reflection.AssemblyName assemblyInfo = System.Reflection.Assembly.GetExecutingAssembly().GetName();
+                return assemblyInfo.Version.ToString().Remove(assemblyInfo.Version.ToString().Length - 2); //first 3 digits of version number
             }
         }
         #endregion
