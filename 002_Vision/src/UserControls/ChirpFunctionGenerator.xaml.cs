@@ -1,33 +1,18 @@
-using ML_AWG_Manager;
 using System;
-using System.Diagnostics;
 using System.Windows;
-using System.Windows.Automation;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Ink;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
-using System.Windows.Media.Effects;
-using System.Windows.Media.Media3D;
-using System.Windows.Media.TextFormatting;
-using System.Windows.Shell;
-using Syncfusion.Windows.Shared;
-using Vision;
-using Vision.UserControls;
-using Vision.UserControls.WaveFormGenerator;
 
 
 namespace Vision.UserControls {
     /// <summary>
     /// ChirpFunctionGenerator
     /// </summary>
-    public partial class ChirpFunctionGenerator : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class ChirpFunctionGenerator : System.Windows.Controls.UserControl {
         
         private ChirpFunction Chirp;
 
 
-        public event ChirpFunctionGenerator.PropertyChangedEventHandler OnWaveformChanged;
+        public event PropertyChangedEventHandler OnWaveformChanged;
 
 
         public delegate void PropertyChangedEventHandler(Waveform chirp, FrequencyUnit unit);

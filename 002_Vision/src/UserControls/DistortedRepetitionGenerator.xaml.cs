@@ -1,21 +1,16 @@
-using MethodDecorator.Fody.Interfaces;
 using ML_AWG_Manager;
 using System;
-using System.CodeDom.Compiler;
-using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
-using Vision.UserControls.WaveFormGenerator;
 
 namespace Vision.UserControls
 {
     /// <summary>
     /// Interaction logic for DistortedRepetitionGenerator.xaml
     /// </summary>
-    public partial class DistortedRepetitionGenerator : UserControl, IComponentConnector
+    public partial class DistortedRepetitionGenerator : UserControl
     {
         /// <summary>
         /// The panel owns this waveform; getwaveform and every event hand out this same instance,

@@ -1,21 +1,16 @@
-using MethodDecorator.Fody.Interfaces;
 using ML_AWG_Manager;
 using System;
-using System.CodeDom.Compiler;
-using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
-using Vision.UserControls.WaveFormGenerator;
 
 namespace Vision.UserControls
 {
     /// <summary>
     /// Interaction logic for ExponentialFallGenerator.xaml
     /// </summary>
-    public partial class ExponentialFallGenerator : UserControl, IComponentConnector
+    public partial class ExponentialFallGenerator : UserControl
     {
         ExponentialFall ExponentialFall = new ExponentialFall();
         public delegate void PropertyChangedEventHandler(Waveform exponentialFall, FrequencyUnit unit);
