@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Windows.Input;
 
 
@@ -90,9 +89,9 @@ namespace Vision.UserControls {
 
         [AddToLog()]
         private void UserControl_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {
-            System.Windows.FrameworkElement el = (System.Windows.FrameworkElement)sender as System.Windows.Controls.StackPanel;
-            while (el != null && el != null && !(el as IInputElement).Focusable) el = el.Parent as System.Windows.FrameworkElement;
-            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.UC_Fin), el as IInputElement);
+            System.Windows.FrameworkElement el = sender as System.Windows.Controls.StackPanel;
+            while (el != null && !el.Focusable) el = el.Parent as System.Windows.FrameworkElement;
+            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.UC_Fin), el);
         }
     }
 }

@@ -102,14 +102,14 @@ namespace Vision.UserControls
         {
             // Only a StackPanel sender is walked; any other sender gives null and clears focus in
             // UC_Fin's focus scope.
-            FrameworkElement parent = (FrameworkElement)sender as StackPanel;
+            FrameworkElement parent = sender as StackPanel;
 
-            while (parent != null && (parent != null && !(parent as IInputElement).Focusable))
+            while (parent != null && !parent.Focusable)
             {
                 parent = (FrameworkElement)parent.Parent;
             }
 
-            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(UC_Fin), parent as IInputElement);
+            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(UC_Fin), parent);
         }
 
         #endregion Events              

@@ -107,7 +107,7 @@ namespace Vision.UserControls
 
             // Walks up from the clicked StackPanel to the first focusable ancestor; if none is
             // found, toFocus ends null.
-            while (toFocus != null && toFocus != null && !toFocus.Focusable)
+            while (toFocus != null && !toFocus.Focusable)
             {
                 toFocus = toFocus.Parent as FrameworkElement;
             }

@@ -101,7 +101,7 @@ namespace Vision.UserControls
 
             // Climbs to the first focusable ancestor; a null result clears focus in UC_Fin's
             // scope.
-            while (toFocus != null && toFocus != null && !toFocus.Focusable)
+            while (toFocus != null && !toFocus.Focusable)
             {
                 toFocus = toFocus.Parent as FrameworkElement;
             }

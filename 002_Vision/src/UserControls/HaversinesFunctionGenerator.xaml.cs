@@ -127,7 +127,7 @@ namespace Vision.UserControls
 
             // Walks up the logical parents to the first focusable element, or to null at the root,
             // and that result becomes the focused element of UC_Fin's scope.
-            while (focusable != null && focusable != null && !focusable.Focusable)
+            while (focusable != null && !focusable.Focusable)
             {
                 focusable = (FrameworkElement)focusable.Parent;
             }

@@ -118,12 +118,12 @@ namespace Vision.UserControls {
 			// The loop walks up the logical tree until it reaches a focusable element or runs out
 			// of parents. If none is found, parent is null and the focused element in UC_Fin's
 			// scope is set to null.
-			while (parent != null && parent is IInputElement && !((IInputElement)parent).Focusable) {
+			while (parent != null && !parent.Focusable) {
 				parent = parent.Parent as FrameworkElement;
 			}
 
 			FocusManager.SetFocusedElement(FocusManager.GetFocusScope(UC_Fin),
-					parent as IInputElement);
+					parent);
 		}
 
 	}

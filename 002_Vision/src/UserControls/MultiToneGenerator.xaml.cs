@@ -274,14 +274,14 @@ namespace Vision.UserControls
             FrameworkElement parent = (FrameworkElement)sender;
             // Walks up from the clicked element to the first focusable ancestor; moving focus out
             // of a text box commits its value and triggers validation.
-            while (parent != null && parent is IInputElement && !((IInputElement)parent).Focusable)
+            while (parent != null && !parent.Focusable)
             {
                 parent = (FrameworkElement)parent.Parent;
             }
 
             // If no focusable ancestor is found, parent is null and focus within the scope is
             // cleared.
-            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.ntb_NOT), parent as IInputElement);
+            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.ntb_NOT), parent);
 
         }
 

@@ -537,7 +537,7 @@ namespace Vision.UserControls
 
             // Focus needs to be set to the actual control that can receive focus, so this code
             // walks up to the nearest parent control that has the Focusable property set to "true".
-            while (control != null && control != null && !control.Focusable)
+            while (control != null && !control.Focusable)
                 control = (FrameworkElement)control.Parent;
 
             // ntb_filtreBw is used only to find the focus scope shared by this control.

@@ -175,7 +175,7 @@ namespace Vision.UserControls
             FrameworkElement fe = sender as StackPanel;
             // Walks up from the clicked StackPanel to the first focusable ancestor. If none is
             // found, fe ends as null and the focus scope's focused element is cleared.
-            while (fe != null && fe is FrameworkElement && !((IInputElement)fe).Focusable)
+            while (fe != null && !fe.Focusable)
             {
                 fe = (FrameworkElement)fe.Parent;
             }

@@ -91,7 +91,7 @@ namespace Vision.UserControls
         private void UserControl_MouseDown(object sender, MouseButtonEventArgs e)
         {
             FrameworkElement fe = sender as StackPanel;
-            while (fe != null && fe is FrameworkElement && !((IInputElement)fe).Focusable)
+            while (fe != null && !fe.Focusable)
             {
                 fe = (FrameworkElement)fe.Parent;
             }

@@ -127,7 +127,7 @@ namespace Vision.UserControls
 
             while(tBox != null)
             {
-                if (tBox != null && tBox.Focusable)
+                if (tBox.Focusable)
                 { break; }
                 tBox = (FrameworkElement)tBox.Parent;
             }

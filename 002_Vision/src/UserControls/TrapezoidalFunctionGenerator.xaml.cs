@@ -165,7 +165,7 @@ namespace Vision.UserControls
         {
             // Walks up from the clicked element to the first focusable ancestor and gives it focus
             // in the frequency box's focus scope, which takes focus off the text boxes.
-            FrameworkElement parent = (FrameworkElement)sender as StackPanel;
+            FrameworkElement parent = sender as StackPanel;
             while (parent != null && !parent.Focusable)
                 parent = (FrameworkElement)parent.Parent;
             System.Windows.Input.FocusManager.SetFocusedElement(
