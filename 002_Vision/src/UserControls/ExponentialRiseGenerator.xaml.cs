@@ -46,7 +46,7 @@ namespace Vision.UserControls
         [AddToLog]
         public Waveform getwaveform()
         {
-            return (Waveform)ExponentialRise;
+            return ExponentialRise;
         }
 
         [AddToLog]

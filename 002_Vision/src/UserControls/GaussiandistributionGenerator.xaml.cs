@@ -36,7 +36,7 @@ namespace Vision.UserControls
             this.UC_Fin.UpdateMinMax();
             // Listeners are notified even when only the limits moved, so they always hold the
             // current rate.
-            OnWaveformChanged?.Invoke((Waveform)GaussianDistribution, UC_Fin.Unit);
+            OnWaveformChanged?.Invoke(GaussianDistribution, UC_Fin.Unit);
         }
         [AddToLog]
         public void SetOSR(AWGMGR_OSR val)
@@ -44,12 +44,12 @@ namespace Vision.UserControls
             // Stored before UpdateMinMax for the same reason as the line rate.
             GaussianDistribution.OSR = val;
             this.UC_Fin.UpdateMinMax();
-            OnWaveformChanged?.Invoke((Waveform)GaussianDistribution, UC_Fin.Unit);
+            OnWaveformChanged?.Invoke(GaussianDistribution, UC_Fin.Unit);
         }
         [AddToLog]
         public Waveform getwaveform()
         {
-            return (Waveform)GaussianDistribution;
+            return GaussianDistribution;
         }
 
         [AddToLog]
@@ -60,7 +60,7 @@ namespace Vision.UserControls
             try
             {
                 GaussianDistribution.FrequencyIn = value;
-                OnWaveformChanged?.Invoke((Waveform)GaussianDistribution, UC_Fin.Unit);
+                OnWaveformChanged?.Invoke(GaussianDistribution, UC_Fin.Unit);
 
             }
             catch (Exception e) {
@@ -74,7 +74,7 @@ namespace Vision.UserControls
             try
             {
                 GaussianDistribution.FrequencyIn = UC_Fin.Values;
-                OnWaveformChanged?.Invoke((Waveform)GaussianDistribution, UC_Fin.Unit);
+                OnWaveformChanged?.Invoke(GaussianDistribution, UC_Fin.Unit);
             }
             catch (Exception error)
             {

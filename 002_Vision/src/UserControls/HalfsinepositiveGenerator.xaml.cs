@@ -34,7 +34,7 @@ namespace Vision.UserControls
             // Stored before UpdateMinMax so the frequency limits reflect the new rate.
             HalfSinePositive.DAClineRateIn = val;
             this.UC_Fin.UpdateMinMax();
-            OnWaveformChanged?.Invoke((Waveform)HalfSinePositive, UC_Fin.Unit);
+            OnWaveformChanged?.Invoke(HalfSinePositive, UC_Fin.Unit);
         }
         [AddToLog]
         public void SetOSR(AWGMGR_OSR val)
@@ -42,12 +42,12 @@ namespace Vision.UserControls
             // Stored before UpdateMinMax so the limits reflect the new oversampling ratio.
             HalfSinePositive.OSR = val;
             this.UC_Fin.UpdateMinMax();
-            OnWaveformChanged?.Invoke((Waveform)HalfSinePositive, UC_Fin.Unit);
+            OnWaveformChanged?.Invoke(HalfSinePositive, UC_Fin.Unit);
         }
         [AddToLog]
         public Waveform getwaveform()
         {
-            return (Waveform)HalfSinePositive;
+            return HalfSinePositive;
         }
 
         [AddToLog]
@@ -58,7 +58,7 @@ namespace Vision.UserControls
             try
             {
                 HalfSinePositive.FrequencyIn = value;
-                OnWaveformChanged?.Invoke((Waveform)HalfSinePositive, UC_Fin.Unit);
+                OnWaveformChanged?.Invoke(HalfSinePositive, UC_Fin.Unit);
             }
             catch (Exception e) {
                 App.LogError(this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, e);
@@ -71,7 +71,7 @@ namespace Vision.UserControls
             try
             {
                 HalfSinePositive.FrequencyIn = UC_Fin.Values;
-                OnWaveformChanged?.Invoke((Waveform)HalfSinePositive,UC_Fin.Unit);
+                OnWaveformChanged?.Invoke(HalfSinePositive,UC_Fin.Unit);
             }
             catch (Exception error)
             {

@@ -108,7 +108,7 @@ namespace Vision.UserControls
         public Waveform getwaveform()
         {
 
-            return (Waveform)PRBS;
+            return PRBS;
         }
         public string prbsname
         {
