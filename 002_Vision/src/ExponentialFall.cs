@@ -34,7 +34,7 @@ namespace Vision
         {
             // Shallow copy: data is assigned by reference, so the clone and the source share one
             // sample array.
-            var ret = new ExponentialFall()
+            return new ExponentialFall()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -52,7 +52,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Vision
         {
             // Shallow copy: data and the other reference members are shared with the source, not
             // duplicated.
-            var ret = new ExponentialRise()
+            return new ExponentialRise()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -51,7 +51,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

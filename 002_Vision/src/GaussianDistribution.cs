@@ -35,7 +35,7 @@ namespace Vision
 
             // Copies fullWidthPercentage along with the base settings. The data array is shared by
             // reference, not duplicated.
-            var ret = new GaussianDistribution()
+            return new GaussianDistribution()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -53,7 +53,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

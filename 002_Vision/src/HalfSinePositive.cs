@@ -28,7 +28,7 @@ namespace Vision
 
             // Shallow copy: the data array reference is shared, so editing samples in place
             // affects both objects.
-            var ret = new HalfSinePositive()
+            return new HalfSinePositive()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -45,7 +45,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Vision
         {
             // Only base members are copied. data is shared by reference, so the clone is not
             // independent of the source.
-            var ret = new HaversinesFunction()
+            return new HaversinesFunction()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -43,7 +43,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Vision
         {
        
             // Copies base members only. The data array is the same instance in source and clone.
-            var ret = new LogarithmicFunction()
+            return new LogarithmicFunction()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -42,7 +42,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Vision
         
             // Copies fullWidthPercentage plus the base members. data and any other references are
             // shared, not duplicated.
-            var ret = new LorentzRepetition()
+            return new LorentzRepetition()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -51,7 +51,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

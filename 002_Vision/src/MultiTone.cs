@@ -117,7 +117,7 @@ namespace Vision
         {
             // Phase itself is not copied: the clone's Phase keeps its default while initialPhase
             // takes the source's Phase. configuration is a shared reference.
-            var ret = new MultiTone()
+            return new MultiTone()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -139,7 +139,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

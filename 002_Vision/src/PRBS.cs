@@ -153,7 +153,7 @@ namespace Vision
            
             // Assigns the mode and patternType fields directly, so the clone raises no change
             // notifications for them. additionalInputs and configuration are shared references.
-            var ret = new PRBS()
+            return new PRBS()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -176,7 +176,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

@@ -166,7 +166,7 @@ namespace Vision
         {
 
             // The clone gets its own copy of the bits and the source's hex text.
-            var ret = new SerialData()
+            return new SerialData()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -186,7 +186,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

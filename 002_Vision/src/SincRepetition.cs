@@ -46,7 +46,7 @@ namespace Vision
           
             // Copies zeroCrossing plus the base members. The data array is shared by reference
             // with the source.
-            var ret = new SincRepetition()
+            return new SincRepetition()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -64,7 +64,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }
