@@ -46,24 +46,24 @@ namespace Vision
                
                 // An empty string gives a zero-length array, size 0 and empty hex.
                 _binarydata = convtoarray(value);
-                string hex = value;
-                if (hex == null)
+                string bits = value;
+                if (bits == null)
                 {
                     return;
                 }
 
-                StringBuilder output = new StringBuilder(hex.Length / 8 + 1);
+                StringBuilder output = new StringBuilder(bits.Length / 8 + 1);
                 // Pads on the left to whole bytes, e.g. "101" becomes "00000101" and gives hex
                 // "05".
-                if (hex.Length % 8 != 0)
+                if (bits.Length % 8 != 0)
                 {
-                    hex = hex.PadLeft ( (hex.Length / 8 + 1) * 8 , '0');
+                    bits = bits.PadLeft ( (bits.Length / 8 + 1) * 8 , '0');
                 }
-                for (int i = 0; i < hex.Length; i += 8)
+                for (int i = 0; i < bits.Length; i += 8)
                 {
                     // Convert.ToByte with base 2 throws on any character other than 0 or 1, so
                     // invalid text aborts the setter here.
-                    string block = hex.Substring(i, 8); output.AppendFormat("{0:X2}", Convert.ToByte(block, 2));
+                    string block = bits.Substring(i, 8); output.AppendFormat("{0:X2}", Convert.ToByte(block, 2));
                 }
                 this._hexdata = output.ToString();
                 this.size = _binarydata.Length;
@@ -79,17 +79,16 @@ namespace Vision
         /// are not rejected and give other numbers.
         /// </summary>
         [AddToLog]
-        private int[] convtoarray(string tb_binarydata)
+        private int[] convtoarray(string bitText)
         {
             try
             {
-                int[] a = new int[tb_binarydata.Length];
-                string str = tb_binarydata;
-                for (int i = 0; i < tb_binarydata.Length; i++)
+                int[] bitValues = new int[bitText.Length];
+                for (int i = 0; i < bitText.Length; i++)
                 {
-                    a[i] = str[i] - '0';
+                    bitValues[i] = bitText[i] - '0';
                 }
-                return a;
+                return bitValues;
             }
             catch (Exception ex)
             {
