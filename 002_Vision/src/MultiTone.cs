@@ -27,7 +27,7 @@ namespace Vision
         /// Backing field for numberOfTones, defaulting to two tones. It is never checked for zero
         /// or negative values.
         /// </summary>
-        private int not = 2;
+        private int _numberOfTones = 2;
         /// <summary>
         /// The setter raises change notification so bound views refresh. Assigning the field
         /// directly would bypass that.
@@ -37,11 +37,11 @@ namespace Vision
         {
             get
             {
-                return this.not;
+                return this._numberOfTones;
             }
             set
             {
-                this.not = value;
+                this._numberOfTones = value;
                 this.RaisePropertyChanged("numberOfTones");
             }
         }
