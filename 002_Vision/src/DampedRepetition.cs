@@ -17,7 +17,7 @@ namespace Vision
         [Category("Settings")]
         [DisplayName("Damp Factor")]
         [ReadOnly(true)]
-        public double dampFactor { get; set; } = 2f;
+        public double dampFactor { get; set; } = 2;
 
         [AddToLog()]
         public DampedRepetition()

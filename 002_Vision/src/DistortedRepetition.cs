@@ -11,7 +11,7 @@ namespace Vision
         [Category("Settings")]
         [DisplayName("Distortion Factor %")]
         [ReadOnly(true)]
-        public double distortionFactorPercentage { get; set; } = 20f;
+        public double distortionFactorPercentage { get; set; } = 20;
 
         [AddToLog()]
         public DistortedRepetition()
