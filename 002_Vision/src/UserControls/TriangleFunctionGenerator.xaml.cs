@@ -77,7 +77,7 @@ namespace Vision.UserControls
 #pragma warning restore IDE1006 // Benennungsstile
         {
             // The target handler ignores both arguments, so null and default are enough here.
-            ntb_phase_ValueChanged(null, default(DependencyPropertyChangedEventArgs));
+            ntb_fin_ValueChanged(null, default(DependencyPropertyChangedEventArgs));
         }
 
         [AddToLog]
@@ -99,7 +99,7 @@ namespace Vision.UserControls
         }
 
         [AddToLog]
-        private void ntb_phase_ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private void ntb_fin_ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
            
             try
