@@ -86,7 +86,6 @@ namespace Vision.UserControls
         public void ShowToolTip(bool status)
         {
            
-            ToolTip toolTip = new ToolTip();
 
             if (status)
             {
@@ -149,7 +148,7 @@ namespace Vision.UserControls
         /// </summary>
         /// <param name="value"></param>
         [AddToLog]
-        private void UC_Fend_OnWaveformChanged(double value)
+        private void UC_spacing_OnWaveformChanged(double value)
         {
             try
             {
@@ -195,7 +194,7 @@ namespace Vision.UserControls
         /// <param name="d"></param>
         /// <param name="e"></param>
         [AddToLog]
-        private void ntb_fin_ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private void ntb_NOT_ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             try
             {
@@ -220,7 +219,7 @@ namespace Vision.UserControls
         {
             // Reuses the tone-count handler so a phase change goes through the same limit and
             // alignment checks.
-            ntb_fin_ValueChanged(null, default(DependencyPropertyChangedEventArgs));
+            ntb_NOT_ValueChanged(null, default(DependencyPropertyChangedEventArgs));
         }
         /// <summary>
         /// Makes sure the spacing of the tones stays inside specific values
