@@ -66,11 +66,10 @@ namespace Vision.UserControls
                 // assignment below throw. The catch then logs it: FrequencyIn is already stored,
                 // but MaxLength is unchanged and listeners get no event. Example: 0.002805203
                 // gives 94254768360 / 2805203 ≈ 33599.98, which rounds to 33600.
-                double bitn = (94254768360 / (value * 1000000000));
-                var bi=Math.Round(bitn);
+                double maxBits = (94254768360 / (value * 1000000000));
                 // MaxLength limits only typed input. Text already in the box, or set through the
                 // binding, is not trimmed.
-                tb_binarydata.MaxLength = Convert.ToInt32(bi);
+                tb_binarydata.MaxLength = Convert.ToInt32(Math.Round(maxBits));
                 OnWaveformChanged?.Invoke(SerialData, UC_Fin.Unit);
 
             }
