@@ -94,7 +94,7 @@ namespace Vision.UserControls
                     // listing PAM4 then NRZ in the same order as the enum values.
                     PRBS.Mode = (PRBS.SIGMODULATION)cb_mode.SelectedIndex;
                     // Gray coding is shown only for PAM4.
-                    chb_graycoded.Visibility = (PRBS.SIGMODULATION)PRBS.Mode == PRBS.SIGMODULATION.PAM4 ? Visibility.Visible : Visibility.Collapsed;
+                    chb_graycoded.Visibility = PRBS.Mode == PRBS.SIGMODULATION.PAM4 ? Visibility.Visible : Visibility.Collapsed;
                     OnPatternChanged?.Invoke(PRBS);
                 }
                 catch (Exception exception)
