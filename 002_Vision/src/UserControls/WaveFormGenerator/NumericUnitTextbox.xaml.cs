@@ -22,7 +22,7 @@ namespace Vision.UserControls.WaveFormGenerator
         public event PropertyChangedEventHandler OnSelectionChanged;
         public NumericUnitViewModel numericUnitViewModel;
 
-        private List<FrequencyUnit> unit;
+        private List<FrequencyUnit> units;
 
         /// <summary>
         /// The input is multiplied by the factor for the selected index (index 0 by 10^9, 1 by
@@ -145,7 +145,7 @@ namespace Vision.UserControls.WaveFormGenerator
         {
             numericUnitViewModel = new NumericUnitViewModel();
             // The order of this list fixes what each SelectedIndex means for the scaling factors.
-            unit = new List<FrequencyUnit>()
+            units = new List<FrequencyUnit>()
             {
                 FrequencyUnit.Hz, FrequencyUnit.KHz, FrequencyUnit.MHz, FrequencyUnit.GHz
             };
@@ -154,7 +154,7 @@ namespace Vision.UserControls.WaveFormGenerator
             // The index is set before ItemsSource is assigned.
             cb_unit.SelectedIndex = 0;
             this.DataContext = numericUnitViewModel;
-            cb_unit.ItemsSource = unit;
+            cb_unit.ItemsSource = units;
         }
 
 
@@ -166,9 +166,8 @@ namespace Vision.UserControls.WaveFormGenerator
             {
                 // The value is captured before UpdateMinMax runs, so the conversion starts from
                 // the number as it was entered in the previous unit.
-                var tmp = ntb_fin.Value;
                 // This cast throws if Value is null, and the exception is caught and logged below.
-                double value = (double)tmp;
+                double value = (double)ntb_fin.Value;
 
                 UpdateMinMax();
 
