@@ -117,22 +117,22 @@ namespace Vision.UserControls
         }
 
         /// <summary>
-        /// Walks up from the sender to the nearest focusable ancestor. If there is none, tBox ends
+        /// Walks up from the sender to the nearest focusable ancestor. If there is none, element ends
         /// as null.
         /// </summary>
         [AddToLog]
         private void UserControl_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            FrameworkElement tBox = sender as System.Windows.Controls.StackPanel;
+            FrameworkElement element = sender as System.Windows.Controls.StackPanel;
 
-            while(tBox != null)
+            while(element != null)
             {
-                if (tBox.Focusable)
+                if (element.Focusable)
                 { break; }
-                tBox = (FrameworkElement)tBox.Parent;
+                element = (FrameworkElement)element.Parent;
             }
 
-            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(UC_Fin), tBox);
+            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(UC_Fin), element);
         }
     }
 }
