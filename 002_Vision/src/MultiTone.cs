@@ -27,7 +27,7 @@ namespace Vision
         /// Backing field for numberOfTones, defaulting to two tones. It is never checked for zero
         /// or negative values.
         /// </summary>
-        private int not = 2;
+        private int _numberOfTones = 2;
         /// <summary>
         /// The setter raises change notification so bound views refresh. Assigning the field
         /// directly would bypass that.
@@ -37,11 +37,11 @@ namespace Vision
         {
             get
             {
-                return this.not;
+                return this._numberOfTones;
             }
             set
             {
-                this.not = value;
+                this._numberOfTones = value;
                 this.RaisePropertyChanged("numberOfTones");
             }
         }
@@ -117,7 +117,7 @@ namespace Vision
         {
             // Phase itself is not copied: the clone's Phase keeps its default while initialPhase
             // takes the source's Phase. configuration is a shared reference.
-            var ret = new MultiTone()
+            return new MultiTone()
             {
                 WaveFormName = this.WaveFormName,
                 FrequencyIn = this.FrequencyIn,
@@ -139,7 +139,6 @@ namespace Vision
                 OSR = this.OSR,
                 waveformMode = this.waveformMode
             };
-            return ret;
         }
     }
 }

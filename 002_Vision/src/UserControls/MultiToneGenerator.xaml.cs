@@ -86,7 +86,6 @@ namespace Vision.UserControls
         public void ShowToolTip(bool status)
         {
            
-            ToolTip toolTip = new ToolTip();
 
             if (status)
             {
@@ -149,7 +148,7 @@ namespace Vision.UserControls
         /// </summary>
         /// <param name="value"></param>
         [AddToLog]
-        private void UC_Fend_OnWaveformChanged(double value)
+        private void UC_spacing_OnWaveformChanged(double value)
         {
             try
             {
@@ -195,7 +194,7 @@ namespace Vision.UserControls
         /// <param name="d"></param>
         /// <param name="e"></param>
         [AddToLog]
-        private void ntb_fin_ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private void ntb_NOT_ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             try
             {
@@ -220,7 +219,7 @@ namespace Vision.UserControls
         {
             // Reuses the tone-count handler so a phase change goes through the same limit and
             // alignment checks.
-            ntb_fin_ValueChanged(null, default(DependencyPropertyChangedEventArgs));
+            ntb_NOT_ValueChanged(null, default(DependencyPropertyChangedEventArgs));
         }
         /// <summary>
         /// Makes sure the spacing of the tones stays inside specific values
@@ -274,14 +273,14 @@ namespace Vision.UserControls
             FrameworkElement parent = (FrameworkElement)sender;
             // Walks up from the clicked element to the first focusable ancestor; moving focus out
             // of a text box commits its value and triggers validation.
-            while (parent != null && parent is IInputElement && !((IInputElement)parent).Focusable)
+            while (parent != null && !parent.Focusable)
             {
                 parent = (FrameworkElement)parent.Parent;
             }
 
             // If no focusable ancestor is found, parent is null and focus within the scope is
             // cleared.
-            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.ntb_NOT), parent as IInputElement);
+            FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this.ntb_NOT), parent);
 
         }
 

@@ -94,7 +94,7 @@ namespace Vision.UserControls
                     // listing PAM4 then NRZ in the same order as the enum values.
                     PRBS.Mode = (PRBS.SIGMODULATION)cb_mode.SelectedIndex;
                     // Gray coding is shown only for PAM4.
-                    chb_graycoded.Visibility = (PRBS.SIGMODULATION)PRBS.Mode == PRBS.SIGMODULATION.PAM4 ? Visibility.Visible : Visibility.Collapsed;
+                    chb_graycoded.Visibility = PRBS.Mode == PRBS.SIGMODULATION.PAM4 ? Visibility.Visible : Visibility.Collapsed;
                     OnPatternChanged?.Invoke(PRBS);
                 }
                 catch (Exception exception)
@@ -108,7 +108,7 @@ namespace Vision.UserControls
         public Waveform getwaveform()
         {
 
-            return (Waveform)PRBS;
+            return PRBS;
         }
         public string prbsname
         {
@@ -537,7 +537,7 @@ namespace Vision.UserControls
 
             // Focus needs to be set to the actual control that can receive focus, so this code
             // walks up to the nearest parent control that has the Focusable property set to "true".
-            while (control != null && control != null && !control.Focusable)
+            while (control != null && !control.Focusable)
                 control = (FrameworkElement)control.Parent;
 
             // ntb_filtreBw is used only to find the focus scope shared by this control.
