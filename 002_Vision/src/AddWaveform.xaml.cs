@@ -69,7 +69,7 @@ namespace Vision
 
             MTG.ntb_NOT.Value = 4;
 
-            Linerate = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+            Linerate = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
             // Starts at LOW, matching index 0 of the OSR list.
             osr = AWGMGR_OSR.AWGMGR_OSR_0_;
             WaveformTypes = new List<string>()
@@ -192,7 +192,7 @@ namespace Vision
                 if (MainController.GetManager().waveformSettings == null)
                     return;
 
-                wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+                wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
                 wave.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                 wave.waveformMode = MainController.GetManager().WaveformSettingsViewModel.GetWFM;
                 // Sampling rate in is the input line rate times the OSR factor. For example, 10
@@ -322,7 +322,7 @@ namespace Vision
                 else
                     localWaveform.WaveFormName = localWaveform.Type;
 
-                localWaveform.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+                localWaveform.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
                 localWaveform.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                 localWaveform.waveformMode = MainController.GetManager().WaveformSettingsViewModel.GetWFM;
 
@@ -902,7 +902,7 @@ namespace Vision
                 if (MainController.GetManager().AddWaveform == null)
                     return;
 
-                wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+                wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
                 wave.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                 wave.waveformMode = MainController.GetManager().WaveformSettingsViewModel.GetWFM;
                 // The old curve is cleared before generating, so a failed generation leaves the
@@ -1058,7 +1058,7 @@ namespace Vision
                 if (MainController.GetManager().waveformSettings == null)
                     return;
 
-                wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+                wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
                 wave.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                 wave.waveformMode = MainController.GetManager().WaveformSettingsViewModel.GetWFM;
 

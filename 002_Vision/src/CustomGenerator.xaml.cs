@@ -69,7 +69,7 @@ namespace Vision
 
             // The current rate and OSR from the shared waveform settings always overwrite what is
             // shown, each time the control loads.
-            SetSettings(MainController.GetManager().WaveformSettingsViewModel.ADCRate, MainController.GetManager().WaveformSettingsViewModel.GetOSR);
+            SetSettings(MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn, MainController.GetManager().WaveformSettingsViewModel.GetOSR);
             // Unhooked so the defaults are applied only on the first load.
             Loaded -= UserControl_Initialized;
             e.Handled = true;

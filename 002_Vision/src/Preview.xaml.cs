@@ -43,7 +43,7 @@ namespace Vision
                 {
                     // The current rate, OSR and mode are copied onto the waveform before
                     // generating.
-                    wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+                    wave.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
                     wave.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                     wave.waveformMode = MainController.GetManager().WaveformSettingsViewModel.GetWFM;
                     // NOERROR means success; any other result leaves an empty graph.

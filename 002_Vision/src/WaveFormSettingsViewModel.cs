@@ -59,12 +59,12 @@ namespace Vision
         /// Starts at 60 with no range check; any double, including zero or negative, is stored as
         /// given.
         /// </summary>
-        private double adcRate = 60;
+        private double dacLineRateIn = 60;
 
-        public double ADCRate
+        public double DAClineRateIn
         {
-            get { return this.adcRate; }
-            set { this.adcRate = value; this.RaisePropertyChanged("ADCRate"); }
+            get { return this.dacLineRateIn; }
+            set { this.dacLineRateIn = value; this.RaisePropertyChanged("DAClineRateIn"); }
         }
 
         private AWGMGR_WVFRMMODE wvfmMode;

@@ -78,7 +78,7 @@ namespace Vision
             Amplitude = 127;
             // Read once from the settings view model when the waveform is built, so the manager
             // must exist first; later rate changes do not reach existing waveforms.
-            DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+            DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
             OSR = AWGMGR_OSR.AWGMGR_OSR_1;
             waveformMode = AWGMGR_WVFRMMODE.AWGMGR_WVFRMMODE_PLAY_ONCE;
 

@@ -16,12 +16,12 @@ namespace Vision.Tests
 
             model.OSR_WFsettings = "HIGH (1.5)";
             model.WVFRMMODE = "FIXED SAMPLE RATE";
-            model.ADCRate = 32;
+            model.DAClineRateIn = 32;
 
             Assert.Equal(AWGMGR_OSR.HIGH, model.GetOSR);
             Assert.Equal(AWGMGR_WVFRMMODE.FIXEDSR, model.GetWFM);
-            Assert.Equal(32, model.ADCRate);
-            Assert.Equal(new[] { "OSR_WFsettings", "WVFRMMODE", "ADCRate" }, raised);
+            Assert.Equal(32, model.DAClineRateIn);
+            Assert.Equal(new[] { "OSR_WFsettings", "WVFRMMODE", "DAClineRateIn" }, raised);
         }
 
         [Fact]

@@ -303,7 +303,7 @@ namespace Vision.UserControls
             loaded = true;
             // The line rate is taken from the ADC rate setting and copied once at load; later
             // changes to the settings are not picked up here.
-            multiTone.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+            multiTone.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
             multiTone.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
 
             // Unsubscribe so doesn't redraw unnecessarily (i.e. losing validity) if control is unloaded & reloaded

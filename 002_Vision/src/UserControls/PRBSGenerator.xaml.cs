@@ -55,7 +55,7 @@ namespace Vision.UserControls
             InitializePopup();
             // The DAC settings are read again on load, because they may have been unavailable when
             // the constructor ran.
-            PRBS.DAClineRateIn= MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+            PRBS.DAClineRateIn= MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
             PRBS.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
             cb_patern.ItemsSource = Pattern;
             cb_mode.ItemsSource = Mode;
@@ -88,7 +88,7 @@ namespace Vision.UserControls
             {
                 try
                 {
-                    PRBS.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+                    PRBS.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
                     PRBS.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
                     // The enum value is taken from the selected index, which relies on Mode
                     // listing PAM4 then NRZ in the same order as the enum values.
@@ -202,11 +202,11 @@ namespace Vision.UserControls
                 // The maximum line rate is DAC rate × OSR / 1.5, and filter bandwidth is capped at
                 // half of DAC rate × OSR. For example, with a DAC rate × OSR of 60, the line rate
                 // can go up to 40 and the bandwidth up to 30.
-                ntb_linerate.MaxValue = MainController.GetManager().WaveformSettingsViewModel.ADCRate * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR) / 1.5;
+                ntb_linerate.MaxValue = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR) / 1.5;
                 // The minimum line rate is DAC rate × OSR × pattern length / 33600. For example,
                 // 60 × 127 / 33600 ≈ 0.227 for PRBS7.
-                ntb_linerate.MinValue = MainController.GetManager().WaveformSettingsViewModel.ADCRate * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR) * patternlength / (33600);
-                ntb_filtreBw.Setmax(MainController.GetManager().WaveformSettingsViewModel.ADCRate * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR) / 2);
+                ntb_linerate.MinValue = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR) * patternlength / (33600);
+                ntb_filtreBw.Setmax(MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR) / 2);
             }
         }
         [AddToLog]
@@ -267,9 +267,9 @@ namespace Vision.UserControls
             tb_patternname.Text = PRBS.Type;
             if(MainController.GetManager().waveformSettings != null)
             {
-                PRBS.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.ADCRate;
+                PRBS.DAClineRateIn = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn;
                 PRBS.OSR = MainController.GetManager().WaveformSettingsViewModel.GetOSR;
-                DACRate = MainController.GetManager().WaveformSettingsViewModel.ADCRate * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR);
+                DACRate = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn * OSRToDouble.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR);
             }
         }
         [AddToLog]

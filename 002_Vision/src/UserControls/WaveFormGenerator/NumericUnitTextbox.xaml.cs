@@ -191,7 +191,7 @@ namespace Vision.UserControls.WaveFormGenerator
         {
             // The rate is the ADC rate multiplied by the numeric OSR factor. For example, 1e9 × 4
             // gives 4e9.
-            double DACRate = MainController.GetManager().WaveformSettingsViewModel.ADCRate   * MainController.GetManager().OSRToDoubleObj.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR);
+            double DACRate = MainController.GetManager().WaveformSettingsViewModel.DAClineRateIn   * MainController.GetManager().OSRToDoubleObj.Convert(MainController.GetManager().WaveformSettingsViewModel.GetOSR);
 
             // The limits are rate/33600 and rate/2. With a rate of 4e9, that gives a minimum of
             // about 119048 and a maximum of 2e9, both before unit scaling.
